@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+
+namespace Agilent.TMFramework.ComponentModel
+{
+	/// <summary>
+	/// Classification of some secondary qualification for the primary outcome.
+	/// </summary>
+	public static class SecondaryOutcome
+	{
+		public const string Indeterminate="Indeterminate";
+
+		public const string ProbablyFail ="ProbablyFail";
+
+		public const string ProbablyPass = "ProbablyPass";
+
+		public const string Ambiguous = "Ambiguous";
+
+		public const string None = "";
+	}
+
+}
