@@ -7,7 +7,7 @@ using Agilent.TMDeveloper.ComponentModel.Data;
 using ITmComponentLocal = Agilent.TMFramework.ComponentModel.ITmComponent;
 using TmDefaultServiceProviderLocal = Agilent.TMFramework.ComponentModel.Utility.TmDefaultServiceProvider;
 using ConfigurationDataServiceLocal = Agilent.TMFramework.ComponentModel.IConfigurationDataService;
-using ResultsServiceLocal = Agilent.TMDeveloper.ComponentModel.Utility.IResultsService;
+using ResultsServiceLocal = Agilent.TMDeveloper.ComponentModel.IResultsService;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
 
 namespace Agilent.TMDeveloper.ComponentModel.Utility

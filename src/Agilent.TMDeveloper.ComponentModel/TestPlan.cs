@@ -15,6 +15,7 @@ using Agilent.TMDeveloper.ComponentModel.Properties;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using System.Drawing;
 
 namespace Agilent.TMDeveloper.ComponentModel
 {

@@ -15,7 +15,7 @@ namespace Agilent.TMFramework.ComponentModel
     /// <summary>
     /// The base class for creating executable components than run within a context (sequence) and adhere to a predefined set of states and transitions.
     /// </summary>
-    public class TmExecutable : TmComponent, ITmExecutable
+    public class TmExecutable : TmComponent, ITmExecutable, IServiceProvider
     {
         /// <summary>
         /// Initializes a new instance of the TmExecutable class.
@@ -811,7 +811,7 @@ namespace Agilent.TMFramework.ComponentModel
             {
                 if ((int)CurrentState.Value == (int)TmExecutableState.Stopping ||
                      CurrentState.Value == (int)TmExecutableState.Stopped ||
-                    (int)CurrentState.Value == (int)TmExecutableState.Forcleanup)
+                    (int)CurrentState.Value == (int)TmExecutableState.Cleaningup)
                 {
                     return;
                 }
@@ -844,7 +844,7 @@ namespace Agilent.TMFramework.ComponentModel
             {
                 if ((int)CurrentState.Value == (int)TmExecutableState.Stopping ||
                      CurrentState.Value == (int)TmExecutableState.Stopped ||
-                    (int)CurrentState.Value == (int)TmExecutableState.Forcleanup)
+                    (int)CurrentState.Value == (int)TmExecutableState.Cleaningup)
                 {
                     return;
                 }

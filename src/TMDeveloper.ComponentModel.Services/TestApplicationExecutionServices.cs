@@ -179,12 +179,12 @@ namespace Agilent.TMDeveloper.ComponentModel
     /// <summary>Service for adding and publishing results</summary>
     public interface IResultsService
     {
-        void AddProperties(object locationSpecifier, object value, Attribute[] filterAttributes);
+        void AddProperties(object locationSpecifier, object value, params Attribute[] filterAttributes);
         void AddProperty(object locationSpecifier, object value, string propertyName);
-        void AddValue(object locationSpecifier, string name, object value, Attribute[] decorationAttributes);
+        void AddValue(object locationSpecifier, string name, object value, params Attribute[] decorationAttributes);
         void AddValue(object locationSpecifier, string name, object value, string units);
         void AddValue(object locationSpecifier, string name, object value, string units, string format);
-        void Open(object locationSpecifier, string name, string kind, Attribute[] attributes);
+        void Open(object locationSpecifier, string name, string kind, params Attribute[] attributes);
         void Publish(object locationSpecifier);
         void Publish(object locationSpecifier, bool leaveOpen);
     }

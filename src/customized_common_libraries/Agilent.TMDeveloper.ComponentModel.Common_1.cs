@@ -5,7 +5,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Security.Permissions;
 using Agilent.TMFramework.ComponentModel;
-using Agilent.TMFramework.ComponentModel.Type;
 using Agilent.TMFramework.ComponentModel.Exceptions;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
 

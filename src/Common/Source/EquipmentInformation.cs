@@ -7,7 +7,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Agilent.TMDeveloper.ComponentModel.Utility;
-using Agilent.TMFramework.InstrumentIO.ComponentModel;
 
 namespace Agilent.TMDeveloper.ComponentModel {
     #region class CalibrationStatus

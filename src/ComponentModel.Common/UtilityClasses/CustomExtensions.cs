@@ -35,7 +35,7 @@ namespace Agilent.TMFramework.ComponentModel
     /// <param name="value">The value to convert</param>
     /// <param name="intValue">The converted number, 0 if fails.</param>
     /// <returns>TRUE if conversion successful, false otherwise.</returns>
-    public static bool Int32TryParse(string value, out int intValue) 
+    public static bool Int32TryParse(this string value, out int intValue) 
     {
       // handle base 10 integers
       if (int.TryParse(value, out intValue))

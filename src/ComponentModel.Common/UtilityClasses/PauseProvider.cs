@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Threading;
 using Agilent.TMFramework.ComponentModel.Exceptions;
-using Agilent.TMFramework.ComponentModel.Service;
 using Agilent.TMDeveloper.ComponentModel.Properties;
 
 namespace Agilent.TMFramework.ComponentModel.Utility

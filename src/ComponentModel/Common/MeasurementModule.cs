@@ -5,7 +5,6 @@ using System.Drawing;
 using Agilent.TMDeveloper.ComponentModel.Utility;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
 using Agilent.TMDeveloper.ComponentModel.Connections;
-using Agilent.TMDeveloper.ComponentModel.Instruments;
 
 
 namespace Agilent.TMDeveloper.ComponentModel
@@ -373,7 +372,7 @@ namespace Agilent.TMDeveloper.ComponentModel
                 if (this.Policies.ThrowOnConnectedConnection == true)
                     throw new ConnectionException(string.Format("A measurement was performed in {0} when the required connection {1} was connection but not validated.", this.Site.Name, conMod.Site.Name));
             }
-            if (conMod.Status == ConnectionStatus.Unknown)
+            if (conMod.Status == ConnectionStatus.UnKnown)
             {
                 this.TestEnvironmentService.Conditions.SetCondition("ConnectionNotCompleted", true);
                 System.Diagnostics.Trace.WriteLineIf(TmTraceSwitch.ConnectionSwitch.TraceInfo,

@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Agilent.TMDeveloper.ComponentModel.AssetModel;
 using Agilent.TMDeveloper.ComponentModel.Connections;
 namespace Agilent.TMDeveloper.ComponentModel.Utility
 {

@@ -116,3 +116,28 @@ namespace Agilent.TMDeveloper.ComponentModel
 	}
 
 }
+
+namespace Agilent.TMDeveloper.ComponentModel
+{
+    /// <summary>
+    /// Provides a class to specifically convert arrays of type Interval from a string representation
+    /// to the array.
+    /// </summary>
+    public class IntervalArrayConverter : TmArrayTypeConverter
+    {
+        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        {
+            return sourceType == typeof(string);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            string val = value as string;
+            if (val != null)
+            {
+                return TmArrayTypeConverter.ConvertFromStringHelper(val, typeof(Interval));
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+    }
+}

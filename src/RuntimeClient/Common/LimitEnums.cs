@@ -26,6 +26,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
         WattsToDbm = 1,
         VoltsRatioToDb = 2,
         WattsRatioToDb = 3,
+        None = 4,
     }
 
     /// <summary>Enumerates the kinds of single sided comparisons</summary>

@@ -68,6 +68,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         Application,
         [EnumMember]
         Generic,
+        Uut = 4,
     }
 
     [DataContract]
@@ -230,6 +231,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         Info3 = 6,
         Verbose = 7,
         Status = 8,
+        Debug = 9,
     }
 
     /// <summary>Enumerates the validation modes of values</summary>
@@ -250,6 +252,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         Asrl = 4,
         TcpIp = 6,
         Usb = 7,
+        VxiBackplane = 8,
     }
 
     /// <summary>Enumerates the kinds of VISA resources</summary>

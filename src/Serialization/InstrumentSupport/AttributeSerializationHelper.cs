@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
-using Agilent.TMDeveloper.ComponentModel.Utility.DataContractSerializationHelper;
+using static Agilent.TMDeveloper.ComponentModel.Utility.DataContractSerializationHelper;
 
 namespace Agilent.TMDeveloper.ComponentModel.Serialization
 {

@@ -11,7 +11,7 @@ using Agilent.TMDeveloper.ComponentModel.Properties;
 namespace Agilent.TMFramework.ComponentModel.Services.Utility 
 {
 	[DesignTimeVisible(false)]
-    public class AdapterCollection : MarshalByRefObject, IContainer, IServiceProvider
+    public class AdapterCollection : MarshalByRefObject, IContainer, IServiceProvider, IEnumerable
     {
 	   private readonly IServiceProvider m_provider;
 	   private Hashtable sites;

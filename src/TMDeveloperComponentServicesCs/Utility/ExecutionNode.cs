@@ -4,7 +4,6 @@ using Agilent.TMDeveloper.ComponentModel.Data;
 using Agilent.TMDeveloper.ComponentModel.Utility;
 using Agilent.TMFramework.ComponentModel;
 using Agilent.TMFramework.ComponentModel.Utility;
-using Agilent.TMFramework.EntityModel;
 using Agilent.TMFramework.InstrumentIO;
 
 namespace Agilent.TMDeveloper.ComponentModel.Utility
@@ -63,7 +62,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             {
                 if (this.m_testStatusService == null)
                 {
-                    this.m_testStatusService = this.GetService<Agilent.TMFramework.ComponentModel.Utility.ITestStatusService>();
+                    this.m_testStatusService = this.GetService<ITestStatusService>();
                 }
                 return this.m_testStatusService;
             }
@@ -75,7 +74,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             {
                 if (this.m_runInfoService == null)
                 {
-                    this.m_runInfoService = this.GetService<Agilent.TMFramework.ComponentModel.Utility.IRunInfoService>();
+                    this.m_runInfoService = this.GetService<IRunInfoService>();
                 }
                 return this.m_runInfoService;
             }

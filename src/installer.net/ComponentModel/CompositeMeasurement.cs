@@ -199,7 +199,7 @@ namespace Agilent.TMDeveloper.ComponentModel
 					if (oChild != null)
 					{
 						System.Diagnostics.Trace.WriteLineIf(TmTraceSwitch.MeasurementSwitch.TraceInfo3, new TmTraceEntry(this, TmTraceSwitch.MeasurementSwitch, TmTraceLevel.Info3, "Assemble on child {0}.", (oChild.Site != null) ? oChild.Site.Name : "(unknown)"));
-						if (StateMachine.State.CanTransitionTo(oChild, StateMachine.StateEnum.Assembled)) oChild.Assemble();
+						if (Agilent.TMFramework.ComponentModel.StateMachine.State.CanTransitionTo(oChild, (int)TmComponentState.Assembling)) oChild.Assemble();
 					}
 				}
 			}
@@ -235,7 +235,7 @@ namespace Agilent.TMDeveloper.ComponentModel
 					if (oChild != null)
 					{
 						System.Diagnostics.Trace.WriteLineIf(TmTraceSwitch.MeasurementSwitch.TraceInfo3, new TmTraceEntry(this, TmTraceSwitch.MeasurementSwitch, TmTraceLevel.Info3, "Clear on child {0}.", (oChild.Site != null) ? oChild.Site.Name : "(unknown)"));
-						if (StateMachine.State.CanTransitionTo(oChild, StateMachine.StateEnum.Unassembled)) oChild.Clear();
+						if (Agilent.TMFramework.ComponentModel.StateMachine.State.CanTransitionTo(oChild, (int)TmComponentState.Clearing)) oChild.Clear();
 					}
 				}
 			}
@@ -270,7 +270,7 @@ namespace Agilent.TMDeveloper.ComponentModel
 					if (oChild != null)
 					{
 						System.Diagnostics.Trace.WriteLineIf(TmTraceSwitch.MeasurementSwitch.TraceInfo3, new TmTraceEntry(this, TmTraceSwitch.MeasurementSwitch, TmTraceLevel.Info3, "Setup on child {0}.", (oChild.Site != null) ? oChild.Site.Name : "(unknown)"));
-						if (StateMachine.State.CanTransitionTo(oChild, StateMachine.StateEnum.Configured)) oChild.Setup();
+						if (Agilent.TMFramework.ComponentModel.StateMachine.State.CanTransitionTo(oChild, (int)TmComponentState.Settingup)) oChild.Setup();
 					}
 				}
 			}
@@ -296,7 +296,7 @@ namespace Agilent.TMDeveloper.ComponentModel
 					if (oChild != null)
 					{
 						System.Diagnostics.Trace.WriteLineIf(TmTraceSwitch.MeasurementSwitch.TraceInfo3, new TmTraceEntry(this, TmTraceSwitch.MeasurementSwitch, TmTraceLevel.Info3, "Clean up on child {0}.", (oChild.Site != null) ? oChild.Site.Name : "(unknown)"));
-						if (StateMachine.State.CanTransitionTo(oChild, StateMachine.StateEnum.CleanedUp)) oChild.Cleanup();
+						if (Agilent.TMFramework.ComponentModel.StateMachine.State.CanTransitionTo(oChild, (int)TmComponentState.Cleaningup)) oChild.Cleanup();
 					}
 				}
 

@@ -1,5 +1,4 @@
 using System;
-using Agilent.ECAL.Util;
 
 namespace Agilent.TMDeveloper.ComponentModel.Data
 {

@@ -22,7 +22,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Serialization
                 XmlNode root = CreateElement(manager, "Custom", BasePrefix, BaseNamespaceUri);
                 WriteProperties(manager, TypeDescriptor.GetProperties(data), data, root, null);
 
-                foreach (TmDataComponent.Row row in data)
+                foreach (TmDataComponent.Row row in data.AllRows)
                 {
                     XmlNode xmlRow = CreateElement(manager, "Row");
                     WriteProperties(manager, TypeDescriptor.GetProperties(row), row, xmlRow, null);

@@ -925,7 +925,7 @@ namespace Agilent.TMFramework.ComponentModel
                 this.UserCleanup();
 
                 //We're at a little branch here to exclude the "Pause" functionality from "Abort" and "Stop"
-                if (DestinationStateValue != (int)TmComponentState.Cleanedup && DestinationStateValue != (int)TmComponentState.ToDisposing && DestinationStateValue != (int)TmComponentState.Error && PauseService != null)
+                if (DestinationStateValue != (int)TmComponentState.Cleanedup && DestinationStateValue != (int)TmComponentState.Disposing && DestinationStateValue != (int)TmComponentState.Error && PauseService != null)
                 {
                     //We're at a little branch here to exclude the "Pause" functionality from "Abort" and "Stop"
                     PauseService.Check(this);

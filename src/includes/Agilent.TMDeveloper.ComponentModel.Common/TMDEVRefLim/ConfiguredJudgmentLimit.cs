@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using Agilent.TMDeveloper.ComponentModel.Attributes;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
 using Agilent.TMDeveloper.ComponentModel.Utility;
 using Agilent.TMFramework.ComponentModel;
-using Agilent.TMDeveloper.ComponentModel.Common;
-using Agilent.TMFramework.CommonUI;
 
 namespace Agilent.TMDeveloper.ComponentModel.Limits
 {
@@ -405,8 +402,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
         private Outcome GenerateOutcome(JudgmentResult judgmentResult, bool reportsIndeterminate, bool? isIndeterminate)
         {
             PrimaryOutcome acceptedOrRejected = judgmentResult.Accepted
-                ? PrimaryOutcome.Accepted
-                : PrimaryOutcome.Rejected;
+                ? PrimaryOutcome.Pass
+                : PrimaryOutcome.Fail;
 
             if (reportsIndeterminate)
             {

@@ -242,9 +242,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
             foreach (OutcomeWithLimits outcome in Results)
             {
                 resultsService.Open(this, outcome.Name, "Judgment");
-                resultsService.AddValue(this, "JudgmentName", outcome.Name, null);
-                resultsService.AddValue(this, "PrimaryOutcome", outcome.Outcome.PrimaryOutcome, null);
-                resultsService.AddValue(this, "SecondaryOutcome", outcome.Outcome.SecondaryOutcome, null);
+                resultsService.AddValue(this, "JudgmentName", outcome.Name);
+                resultsService.AddValue(this, "PrimaryOutcome", outcome.Outcome.PrimaryOutcome);
+                resultsService.AddValue(this, "SecondaryOutcome", outcome.Outcome.SecondaryOutcome);
 
                 if(outcome.LowerAcceptanceLimit != null)
                 {                    

@@ -11,15 +11,12 @@ using System.Runtime.CompilerServices;
 using System.Text;
 
 using Agilent.TMDeveloper.ComponentModel.Utility;
-using Agilent.TMDeveloper.ComponentModel.Design;
 using Agilent.TMDeveloper.ComponentModel.Limits;
 using Agilent.TMFramework.ComponentModel;
 using Agilent.TMFramework.ComponentModel.Exceptions;
 using Agilent.TMFramework.ComponentModel.Utility;
 using Agilent.TMFramework.ComponentModel.StateMachine;
-using Agilent.TMFramework.InformationModel.Generic;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
-using Agilent.TMFramework.Common.Exceptions;
 using Agilent.TMDeveloper.ComponentModel.Data;
 
 namespace Agilent.TMDeveloper.ComponentModel

@@ -11,7 +11,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
     /// Provides a type converter to convert <see cref="Estimate"/>
     /// arrays to and from other representations
     /// </summary>
-    public class EstimateArrayConverter : Utility.TmArrayTypeConverter
+    public class EstimateArrayConverter : TmArrayTypeConverter
     {
         /// <summary>
         /// Returns whether or not this object can convert to a given type.

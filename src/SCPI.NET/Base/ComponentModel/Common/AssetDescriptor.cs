@@ -17,7 +17,6 @@ namespace Agilent.TMDeveloper.ComponentModel
     using System.Xml.Serialization;
     using System.Windows.Forms;
     using Agilent.TMDeveloper.ComponentModel;
-    using Agilent.TMDeveloper.ComponentModel.Services.Utility;
     using Agilent.TMDeveloper.ComponentModel.Utility;
     using Agilent.TMFramework.ComponentModel;
     #endregion
@@ -989,7 +988,7 @@ namespace Agilent.TMDeveloper.ComponentModel
                 {
                     foreach ( var kvp in filteredEquipment )
                     {
-                        if ( kvp.Key.IsMatch( target ) == PredicateResult.True )
+                        if ( kvp.Key.IsMatch( target ) == CompatabilityMatch.Complete )
                         {
                             return new ValuesAttribute( kvp.Value.ToArray() ) { IsExclusive = isExclusive };
                         }

@@ -1,5 +1,4 @@
 using System;
-using Agilent.ECAL.Util;
 using System.ComponentModel;
 
 namespace Agilent.TMDeveloper.ComponentModel

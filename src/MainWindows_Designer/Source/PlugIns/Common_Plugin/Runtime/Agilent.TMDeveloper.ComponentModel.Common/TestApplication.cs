@@ -7,14 +7,9 @@ using System.Drawing;
 using System.Linq;
 using Agilent.TMFramework.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
-using Agilent.TMFramework.Common;
 using Agilent.TMDeveloper.ComponentModel.Properties;
-using Agilent.TMFramework.TestStatus;
-using Agilent.TMFramework.Conditions;
 using System.Globalization;
 using Agilent.TMDeveloper.ComponentModel.Utility;
-using Agilent.TMFramework.EnvironmentInformation;
-using Agilent.TMFramework.UserInterface;
 
 namespace Agilent.TMDeveloper.ComponentModel
 {
@@ -412,6 +407,15 @@ namespace Agilent.TMDeveloper.ComponentModel
         void ITestApplicationConfigurationService.InitializeTestPlan(TestPlan testPlan, TestPlanConstructionInfo constructionInfo)
         {
             ConfigureTestPlan(testPlan, constructionInfo);
+        }
+
+        TestPlanConstructionItem ITestApplicationConfigurationService.Flush(TestPlan testPlan)
+        {
+            // The inverse of ConfigureTestPlan: the selection, enabled state and order of the plan's tests as they are now
+            Sequence.SequenceItemCollection items = testPlan.ActiveSequence.Items;
+            TestPlanConstructionTestData[] testSettings = items.Select(item => new TestPlanConstructionTestData(
+                item.Child.Site.Name, item.Selected, item.RuntimeEnableOverride, items.IndexOf(item), null)).ToArray();
+            return new TestPlanConstructionItem(testPlan.Site.Name, testSettings, null);
         }
 
         /// <summary>

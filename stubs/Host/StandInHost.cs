@@ -1,0 +1,33 @@
+// Stand-in for the test executive (not available here): builds the service manager that the
+// components find as their default provider and adds the host services to it.
+using System;
+using Agilent.TMDeveloper.ComponentModel;
+using Agilent.TMFramework.ComponentModel;
+
+namespace Agilent.TMDeveloper.Host
+{
+    /// <summary>The host's services, as a test executive would hand them to the components.</summary>
+    public class StandInHost : IDisposable
+    {
+        public StandInHost()
+        {
+            ServiceManager = new BaseServiceManager();
+            Results = new ResultsService();
+            Environment = new TestEnvironmentService();
+            Components = new ComponentService();
+            ServiceManager.AddService(typeof(IResultsService), Results);
+            ServiceManager.AddService(typeof(ITestEnvironmentService), Environment);
+            ServiceManager.AddService(typeof(IComponentService), Components);
+        }
+
+        public BaseServiceManager ServiceManager { get; private set; }
+        public ResultsService Results { get; private set; }
+        public TestEnvironmentService Environment { get; private set; }
+        public ComponentService Components { get; private set; }
+
+        public void Dispose()
+        {
+            ServiceManager.Dispose();
+        }
+    }
+}
