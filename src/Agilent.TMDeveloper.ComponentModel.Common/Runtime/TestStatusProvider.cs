@@ -170,7 +170,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
 			foreach (XmlNode node in xml)
 			{
-				SetStatus(caller, node.Attributes["Key"].Value, (Outcome)Enum.Parse(typeof(Outcome), node.InnerText, true),
+				SetStatus(caller, node.Attributes["Key"].Value, (Outcome)typeof(Outcome).GetField(node.InnerText).GetValue(null),
 					new Guid(node.Attributes["ResultId"].Value));
 			}
 		}

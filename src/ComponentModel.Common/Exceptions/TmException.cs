@@ -80,7 +80,7 @@ namespace Agilent.TMFramework.ComponentModel
                 string st = base.StackTrace;
                 foreach (intString iNum in m_stackTrace)
                 {
-                    st = st.Insert(iNum.Position, iNum.Value);
+                    st = st.Insert(iNum.Position < 0 ? st.Length : iNum.Position, iNum.Value);
                 }
                 return st;
             }

@@ -42,6 +42,7 @@ namespace Agilent.TMFramework.ComponentModel.Services.Data
         private void Initialize()
         {
             m_adapters = new AdapterCollection<ConfigurationDataAdapter>(ServiceContainer);
+            m_adapters.Add(new InMemoryAdapter(), "InMemoryAdapter");
 
             if (ServiceContainer != null)
             {
