@@ -133,10 +133,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
 /// <returns>A Copied instance of a PathCollection instance.</returns>
 		public PathCollection Clone()
 		{
-			PathCollection pc = this.MemberwiseClone() as PathCollection;
-
-			// Now clear the list - this is cloned as well.
-			pc.Clear();
+			// A new collection of the same kind: a memberwise clone would share (and clear) this one's list
+			PathCollection pc = (PathCollection)Activator.CreateInstance(GetType(), m_module);
 
 			// Load the cloned list with cloned elements and notify the model
 			foreach (Path path in this)

@@ -163,6 +163,13 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
             return stateTransition;
         }
 
+        protected override void InsertItem(int index, StateTransition item)
+        {
+            item.SetOwner( m_owner );
+            item.Name = GetUniqueName(item.Name == string.Empty ? item.PreviousState : item.Name);
+            base.InsertItem(index, item);
+        }
+
         protected override void SetItem(int index, StateTransition item)
         {
             base.SetItem(index, item);

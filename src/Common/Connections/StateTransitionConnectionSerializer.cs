@@ -86,6 +86,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                 stateTransition = (manager.Context.Current as State).StateTransitions[stateTransitionName];
             if (stateTransition == null)
                 stateTransition = (StateTransition)manager.CreateInstance(typeof(StateTransition), new object[0], stateTransitionName, true);
+            stateTransition.Name = stateTransitionName;
 
             PropertyDescriptorCollection attributes = TypeDescriptor.GetProperties(stateTransition);
 

@@ -320,7 +320,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                 if (connectionPath == ConnectedPath)
                 {
                     OnStatusChanged(oldStatus, ConnectedPath.Status, connectionPath, retryCount);
-                    if (m_status == ConnectionStatus.Disconnected)
+                    if (status == ConnectionStatus.Disconnected)
                     {
                         ConnectedPath = null;
                     }

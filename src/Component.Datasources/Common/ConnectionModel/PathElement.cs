@@ -836,6 +836,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
 	/// Connection.
 	/// </summary>
 	[global::System.ComponentModel.TypeConverter( typeof( PathConverter ) )]
+	[global::System.ComponentModel.Design.Serialization.DesignerSerializer( typeof( PathConnectionSerializer ), typeof( ConnectionSerializer ) )]
 	public abstract class Path
 		: ConnectionElement, global::System.ICloneable
 	{

@@ -1,0 +1,237 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
+using System.Linq;
+using System.Xml;
+using Agilent.TMDeveloper.ComponentModel;
+using Agilent.TMDeveloper.ComponentModel.Connections;
+using Agilent.TMDeveloper.ComponentModel.Exceptions;
+using Agilent.TMDeveloper.ComponentModel.Serialization;
+using Agilent.TMDeveloper.Host;
+using Xunit;
+
+namespace Agilent.TMDeveloper.ComponentModel.Tests
+{
+    public class TwoEndPath : Path
+    {
+        private readonly PathEndCollection m_ends = new PathEndCollection();
+
+        public TwoEndPath() : this("P", new PathEnd("DMM1", "HI"), new PathEnd("UUT", "J1")) { }
+
+        public TwoEndPath(string name, PathEnd input, PathEnd output) : base(name)
+        {
+            m_ends.Add("In", input);
+            m_ends.Add("Out", output);
+        }
+
+        public override PathEndCollection Ends { get { return m_ends; } }
+        public PathEnd In { get { return m_ends["In"]; } set { } }
+        public PathEnd Out { get { return m_ends["Out"]; } set { } }
+
+        public override Path Clone()
+        {
+            return new TwoEndPath(Name, In, Out);
+        }
+    }
+
+    public class Bench : ConnectionModule
+    {
+        public Path[] Paths = new Path[0];
+        public override Path[] GetPaths() { return Paths; }
+        public override ConnectionModule Clone() { return CopyTo(new Bench()); }
+    }
+
+    public class BenchPaths : PathCollection
+    {
+        public BenchPaths(ConnectionModule module) : base(module) { }
+
+        protected override Path InternalAdd()
+        {
+            Path path = new TwoEndPath();
+            ((System.Collections.IList)this).Add(path);
+            return path;
+        }
+    }
+
+    public class Dmm : MeasurementModule
+    {
+        public void Check(IConnection connection) { HandleConnectionNonExistance(connection); }
+    }
+
+    public class ConnectionTests
+    {
+        [Fact]
+        public void PathsWireTheirAssetsBetweenTheirEnds()
+        {
+            TwoEndPath path = new TwoEndPath();
+            PathElementCollection elements = path.PathElements.Add();
+            Assert.Single(path.ConnectionPoints.Cast<ConnectionPoint>());
+
+            elements.Add();
+            Assert.Equal(new[] { "PathAsset0" }, elements.GetAssets("In", "Out"));
+            Assert.Equal(2, path.ConnectionPoints.Count);
+            Assert.Empty(elements.CheckForUnConnectedEnds());
+
+            BenchPaths paths = new BenchPaths(new Bench());
+            paths.Add();
+            Assert.Single(paths.Clone().Cast<Path>());
+            Assert.Single(paths.Cast<Path>());
+
+            TwoEndPath shorted = new TwoEndPath("S", new PathEnd("DMM1", "HI"), new PathEnd("DMM1", "HI"));
+            var error = Assert.Throws<ConnectionException>(() => shorted.PathElements.Add());
+            Assert.Equal("Both ends are connected to the same port.", error.Message);
+        }
+
+        [Fact]
+        public void PromptsGiveTheOneThatApplies()
+        {
+            FilterProvider station = new FilterProvider(filter => filter == "asset.IsModel(\"34401A\")");
+            Prompt simple = new Prompt(PromptKind.Simple, false, "", "cable.png", "Connect DMM to J1");
+            Assert.Equal("Connect DMM to J1", simple.GetPrompt(station).Text);
+
+            FilteredPromptCollection prompts = new FilteredPromptCollection
+            {
+                new FilteredPromptInfo(false, "", "", "Use the 34402A cable", "asset.IsModel(\"34402A\")"),
+                new FilteredPromptInfo(false, "", "", "Use the 34401A cable", "asset.IsModel(\"34401A\")"),
+            };
+            Assert.Equal("Use the 34401A cable", new Prompt(PromptKind.Filtered, prompts).GetPrompt(station).Text);
+            Assert.Equal("Ready", new DisconnectPrompt(PromptKind.Simple, false, "", "", "Unplug", "Ready").State);
+        }
+
+        [Fact]
+        public void StatesAndTransitionsKeepTheirNamesAndPrompts()
+        {
+            State state = new State { AcquisitionName = "Connected" };
+            state.Paths.Add("Solo");
+            Assert.True(state.CheckForFullState("Solo", new string[0]));
+
+            StateTransition fromIdle = state.StateTransitions.Add();
+            fromIdle.PreviousState = "Idle";
+            fromIdle.Prompt = new Prompt(PromptKind.Simple, false, "", "", "From idle");
+            StateTransition fromReady = new StateTransition { PreviousState = "Ready" };
+            state.StateTransitions.Add(fromReady);
+            Assert.Equal("Ready", fromReady.Name);
+            Assert.Same(state, fromReady.State);
+            Assert.NotEqual(fromIdle.Name, fromReady.Name);
+
+            PromptInfo prompt;
+            state.GetPrompt("Idle", new FilterProvider(f => true), out prompt);
+            Assert.Equal("From idle", prompt.Text);
+        }
+
+        [Fact]
+        public void PathsSharingAnEndExcludeEachOther()
+        {
+            Bench bench = new Bench { Exclusive = true };
+            TwoEndPath first = new TwoEndPath("DmmToUut", new PathEnd("DMM1", "HI"), new PathEnd("UUT", "J1")) { Module = bench };
+            TwoEndPath second = new TwoEndPath("DmmToUut2", new PathEnd("DMM1", "HI"), new PathEnd("UUT", "J2")) { Module = bench };
+            ExclusionsSet exclusions = new ExclusionsSet();
+            exclusions.DeduceExcludedPaths(new Path[] { first, second });
+            Assert.Equal(new[] { "DmmToUut2" }, exclusions.GetAllExcludedPaths("DmmToUut"));
+        }
+
+        [Fact]
+        public void ConnectionFilesRoundTrip()
+        {
+            SimpleManager manager = new SimpleManager();
+            TwoEndPath path = new TwoEndPath { Prompt = new Prompt(PromptKind.Simple, false, "", "", "Connect") };
+            path.PathElements.Add();
+            XmlNode pathNode = (XmlNode)((ConnectionSerializer)manager.GetSerializer(typeof(TwoEndPath), typeof(ConnectionSerializer))).Serialize(manager, path);
+
+            TwoEndPath loaded = new TwoEndPath("", new PathEnd(), new PathEnd());
+            manager.Context.Push(loaded);
+            ((ConnectionSerializer)manager.GetSerializer(typeof(TwoEndPath), typeof(ConnectionSerializer))).Deserialize(manager, pathNode);
+            manager.Context.Pop();
+            Assert.Equal("P", loaded.Name);
+            Assert.Equal("Connect", loaded.Prompt.Text);
+
+            State state = new State { AcquisitionName = "Connected" };
+            new Container().Add(state, "Connected");
+            state.StateTransitions.Add(new StateTransition { PreviousState = "Idle" });
+            state.StateTransitions.Add(new StateTransition { PreviousState = "Ready" });
+            ConnectionSerializer stateSerializer = (ConnectionSerializer)manager.GetSerializer(typeof(State), typeof(ConnectionSerializer));
+            State loadedState = (State)stateSerializer.Deserialize(manager, stateSerializer.Serialize(manager, state));
+            Assert.Equal(new[] { "Idle", "Ready" }, loadedState.StateTransitions.Select(t => t.PreviousState));
+
+            ExclusivePaths exclusive = new ExclusivePaths { Description = "shared DMM" };
+            exclusive.ExcludedPaths.Add("A");
+            exclusive.ExcludedPaths.Add("B");
+            ConnectionSerializer exclusionSerializer = (ConnectionSerializer)manager.GetSerializer(typeof(ExclusivePaths), typeof(ConnectionSerializer));
+            ExclusivePaths loadedExclusive = (ExclusivePaths)exclusionSerializer.Deserialize(manager, exclusionSerializer.Serialize(manager, exclusive));
+            Assert.Equal("shared DMM", loadedExclusive.Description);
+            Assert.True(loadedExclusive.Contains("A") && loadedExclusive.Contains("B"));
+        }
+
+        [Fact]
+        public void LegacyFiltersAndNamelessPathsInConnectionFiles()
+        {
+            SimpleManager manager = new SimpleManager();
+            XmlDocument document = new XmlDocument();
+            document.LoadXml("<Prompts><Prompt Text='a' Filter='Model = E8364B Option = 014'/><Prompt Text='b' Filter='asset.IsModel(\"X\")'/></Prompts>");
+            Prompt prompt = (Prompt)((ConnectionSerializer)manager.GetSerializer(typeof(Prompt), typeof(ConnectionSerializer)))
+                .Deserialize(manager, document.DocumentElement.ChildNodes.Cast<XmlNode>().ToArray());
+            Assert.Equal("IsModel(\"^e8364b$\") && (HasOptions(\"014\"))", prompt.FilteredPrompts[0].Filter);
+            Assert.Equal("asset.IsModel(\"X\")", prompt.FilteredPrompts[1].Filter);
+
+            document.LoadXml("<ConnectionPath Text='x'/>");
+            manager.Context.Push(new TwoEndPath());
+            var error = Assert.Throws<Exception>(() => ((ConnectionSerializer)manager.GetSerializer(typeof(TwoEndPath), typeof(ConnectionSerializer))).Deserialize(manager, document.DocumentElement));
+            Assert.Equal("A connection path has no name.", error.Message);
+        }
+
+        [Fact]
+        public void ConnectionModuleReportsStatusAndFailure()
+        {
+            using (new StandInHost())
+            {
+                Bench bench = new Bench();
+                TwoEndPath p1 = new TwoEndPath("P1", new PathEnd("DMM1", "HI"), new PathEnd("UUT", "J1"));
+                ConnectionStatusChangeEventArgs changed = null;
+                ConnectionModule.NotifyConnectionEventArgs notified = null;
+                bench.StatusChanged += (s, e) => changed = e;
+                bench.NotifyConnection += (s, e) => notified = e;
+
+                bench.OnConnect(p1);
+                bench.SetStatus(ConnectionStatus.Connected);
+                Assert.Equal("P1", changed.ConnectionPathName);
+                Assert.Equal(ConnectionStatus.Connected, changed.Status);
+
+                bench.ConnectionFailed("no cable", true);
+                Assert.Equal(ConnectionStatus.Failed, bench.Status);
+                Assert.True(notified.Failed);
+                Assert.Equal("no cable", notified.FailMessage);
+                Assert.True(notified.DisableIgnore);
+
+                bench.SetStatus(ConnectionStatus.Disconnected, p1, 0);
+                Assert.Null(bench.ConnectedPath);
+            }
+        }
+
+        [Fact]
+        public void MeasurementOnAFailedConnectionIsRefused()
+        {
+            using (StandInHost host = new StandInHost())
+            {
+                Bench bench = new Bench();
+                bench.OnConnect(new TwoEndPath());
+                bench.ConnectionFailed();
+                Dmm dmm = new Dmm();
+                new Agilent.TMFramework.ComponentModel.TmContainer(host.ServiceManager).Add(dmm, "Dmm");
+                new Agilent.TMFramework.ComponentModel.TmContainer(host.ServiceManager).Add(bench, "Bench");
+                Assert.Throws<ConnectionException>(() => dmm.Check(bench));
+                Assert.Equal(true, host.Environment.Conditions.GetCondition("ConnectionFailed", false));
+            }
+        }
+
+        [Fact]
+        public void PropertyGridShowsEndsAndPromptProperties()
+        {
+            TypeConverter endConverter = TypeDescriptor.GetConverter(typeof(PathEnd));
+            Assert.Equal("DMM1, HI", endConverter.ConvertToInvariantString(new PathEnd("DMM1", "HI")));
+
+            Prompt prompt = new Prompt(PromptKind.Simple, false, "", "cable.png", "Connect");
+            PropertyDescriptorCollection properties = TypeDescriptor.GetConverter(prompt).GetProperties(prompt);
+            Assert.Equal(new[] { "Kind", "IsHtml", "GraphicFile", "Text" }, properties.Cast<PropertyDescriptor>().Select(p => p.Name));
+        }
+    }
+}
