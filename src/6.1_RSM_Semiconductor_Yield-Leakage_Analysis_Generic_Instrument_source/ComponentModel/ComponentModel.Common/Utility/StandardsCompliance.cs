@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization;
@@ -159,7 +160,9 @@ namespace Agilent.TMDeveloper.ComponentModel
             string input = value as string;
             if (input != null)
             {
-                string[]  parts = input.Split(',');
+                // Fields are comma separated; a field holding a comma is quoted, as StringExtensions.Escape writes it
+                string[] parts = Regex.Matches(input, "(?<=^|,)(\"(?:[^\"]|\"\")*\"|[^,]*)").Cast<Match>()
+                    .Select(m => m.Value.StartsWith("\"") ? m.Value.Substring(1, m.Value.Length - 2).Replace("\"\"", "\"") : m.Value).ToArray();
                 if (parts.Length < 5)
                 {
                     throw new InvalidProgramException("Invalid string format for StandardsCompliance: " + input);
@@ -182,8 +185,8 @@ namespace Agilent.TMDeveloper.ComponentModel
             if (destinationType == typeof(string))
             {
                 StandardsCompliance sc = (StandardsCompliance)value;
-                string[] parts = { sc.Name.Escape(), sc.DisplayName,
-                    sc.Description, sc.RequiresValidUncertainty.
+                string[] parts = { sc.Name.Escape(), sc.DisplayName.Escape(),
+                    sc.Description.Escape(), sc.RequiresValidUncertainty.
                     ToString(CultureInfo.InvariantCulture),
                     sc.ReportsIndeterminate.ToString(CultureInfo.InvariantCulture) };
 
