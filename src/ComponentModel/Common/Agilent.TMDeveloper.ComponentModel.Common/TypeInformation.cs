@@ -298,7 +298,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                 int prefixPosition = CodeBase.IndexOf( CodebasePrefix );
                 if ( prefixPosition >= 0 )
                 {
-                    return CodeBase.Substring( Math.Min( CodebasePrefix.Length, CodeBase.Length - 1 ) );
+                    return new Uri( CodeBase ).LocalPath;
                 }
             }
 
