@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Xml;
+using Agilent.TMDeveloper.ComponentModel.Utility;
 
 namespace Agilent.TMDeveloper.ComponentModel.Serialization
 {
@@ -136,7 +137,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Serialization
 				{
 					continue;
 				}
-				string text = property.Converter.ConvertToInvariantString(property.GetValue(value));
+				string text = TmTypeDescriptor.GetConverter(property).ConvertToInvariantString(property.GetValue(value));
 				XmlNode element;
 				if (format != null && format.UsePropertyNamesForElements)
 				{
@@ -175,7 +176,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Serialization
 				manager.ReportError(string.Format("The property '{0}' of {1} cannot be read.", name, instance.GetType()));
 				return;
 			}
-			property.SetValue(instance, property.Converter.ConvertFromInvariantString(node.InnerText));
+			property.SetValue(instance, TmTypeDescriptor.GetConverter(property).ConvertFromInvariantString(node.InnerText));
 		}
 
 		private static XmlDocument GetDocument(IDesignerSerializationManager manager)

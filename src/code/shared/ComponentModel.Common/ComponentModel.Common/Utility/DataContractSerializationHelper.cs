@@ -334,7 +334,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
                 if (xWriter == null)
                 {
-                    throw new InstanceNotFoundException(Resources.ExceptionDataContractInfrastructure);
+                    throw new InvalidOperationException(Resources.ExceptionDataContractInfrastructure);
                 }
 
                 serializer.WriteObject(xWriter, value);
