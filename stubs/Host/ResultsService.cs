@@ -1,5 +1,7 @@
 // Stand-in for the test executive's results service (not available here): records every result
-// in an in-memory tree, one record per component and name that a caller can read back.
+// in an in-memory tree, one record per component and name that a caller can read back. As the
+// executive does, a named record opened for a component moves the component's run information
+// into it (a "Row" as an index of the open collection) until the record is published.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,6 +26,7 @@ namespace Agilent.TMDeveloper.Host
         public string Name { get; private set; }
         public string Kind { get; private set; }
         public bool Published { get; internal set; }
+        internal IRunInfoService RunInfo { get; set; }
         public List<KeyValuePair<string, object>> Values { get; private set; }
         public List<ResultRecord> Children { get; private set; }
 
@@ -100,6 +103,12 @@ namespace Agilent.TMDeveloper.Host
             (open.Count > 0 ? open.Peek() : Root).Children.Add(record);
             m_owners[record] = locationSpecifier;
             open.Push(record);
+            IServiceProvider component = locationSpecifier as IServiceProvider;
+            if (!string.IsNullOrEmpty(name) && component != null)
+            {
+                record.RunInfo = component.GetService(typeof(IRunInfoService)) as IRunInfoService;
+                if (record.RunInfo != null) record.RunInfo.Push(name, kind == "Row");
+            }
         }
 
         public void AddProperties(object locationSpecifier, object value, params Attribute[] filterAttributes)
@@ -143,7 +152,9 @@ namespace Agilent.TMDeveloper.Host
             Stack<ResultRecord> open;
             if (!m_open.TryGetValue(locationSpecifier, out open) || open.Count == 0) return;
             open.Peek().Published = true;
-            if (!leaveOpen) open.Pop();
+            if (leaveOpen) return;
+            ResultRecord record = open.Pop();
+            if (record.RunInfo != null) record.RunInfo.Pop();
         }
     }
 }

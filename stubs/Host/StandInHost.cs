@@ -15,15 +15,18 @@ namespace Agilent.TMDeveloper.Host
             Results = new ResultsService();
             Environment = new TestEnvironmentService();
             Components = new ComponentService();
+            Statuses = new TestStatusService();
             ServiceManager.AddService(typeof(IResultsService), Results);
             ServiceManager.AddService(typeof(ITestEnvironmentService), Environment);
             ServiceManager.AddService(typeof(IComponentService), Components);
+            ServiceManager.AddService(typeof(ITestStatusService), Statuses);
         }
 
         public BaseServiceManager ServiceManager { get; private set; }
         public ResultsService Results { get; private set; }
         public TestEnvironmentService Environment { get; private set; }
         public ComponentService Components { get; private set; }
+        public TestStatusService Statuses { get; private set; }
 
         public void Dispose()
         {

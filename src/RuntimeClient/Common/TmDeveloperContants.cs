@@ -68,7 +68,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         Application,
         [EnumMember]
         Generic,
-        Uut = 4,
+        Uut = Instrument,
     }
 
     [DataContract]
