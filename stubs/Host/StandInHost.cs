@@ -16,10 +16,16 @@ namespace Agilent.TMDeveloper.Host
             Environment = new TestEnvironmentService();
             Components = new ComponentService();
             Statuses = new TestStatusService();
+            ResourceNames = new ResourceNameService();
+            UI = new UIService();
+            DriverAnalysis = new DriverAnalysisService();
             ServiceManager.AddService(typeof(IResultsService), Results);
             ServiceManager.AddService(typeof(ITestEnvironmentService), Environment);
             ServiceManager.AddService(typeof(IComponentService), Components);
             ServiceManager.AddService(typeof(ITestStatusService), Statuses);
+            ServiceManager.AddService(typeof(IResourceNameService), ResourceNames);
+            ServiceManager.AddService(typeof(IUIService), UI);
+            ServiceManager.AddService(typeof(IDriverAnalysisService), DriverAnalysis);
         }
 
         public BaseServiceManager ServiceManager { get; private set; }
@@ -27,6 +33,9 @@ namespace Agilent.TMDeveloper.Host
         public TestEnvironmentService Environment { get; private set; }
         public ComponentService Components { get; private set; }
         public TestStatusService Statuses { get; private set; }
+        public ResourceNameService ResourceNames { get; private set; }
+        public UIService UI { get; private set; }
+        public DriverAnalysisService DriverAnalysis { get; private set; }
 
         public void Dispose()
         {

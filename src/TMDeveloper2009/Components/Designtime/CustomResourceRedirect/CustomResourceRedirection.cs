@@ -100,7 +100,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         /// <returns></returns>
         protected override object GetService(Type service)
         {
-            return GetService(Requestor, service);
+            return Agilent.TMFramework.ComponentModel.Utility.TmDefaultServiceProvider.GetService(Requestor, service);
         }
 
         /// <summary>
