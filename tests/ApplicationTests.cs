@@ -98,6 +98,24 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
         }
 
         [Fact]
+        public void ExamplePrintsTheRefusalThenTheOutcomes()
+        {
+            System.IO.StringWriter output = new System.IO.StringWriter();
+            System.IO.TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Assert.Equal(0, Agilent.TMDeveloper.Example.Program.Main());
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Equal(new[] { "Test plan: TM:/ExampleApp/LossPlan (Loss plan)", "Load for run refused: InvalidLicenseException: ",
+                "InsertionLoss: Pass", "CableLoss: Fail", "LossPlan: Fail" }, output.ToString().Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+        }
+
+        [Fact]
         public void UnitUnderTestChangesGoToItsAsset()
         {
             using (StandInHost host = new StandInHost())
