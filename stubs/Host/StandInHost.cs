@@ -19,6 +19,10 @@ namespace Agilent.TMDeveloper.Host
             ResourceNames = new ResourceNameService();
             UI = new UIService();
             DriverAnalysis = new DriverAnalysisService();
+            Sessions = new DriverSessionService();
+            IO = new IOService(Sessions);
+            Assets = new AssetInformationService();
+            AssetDescriptors = new AssetDescriptorService();
             ServiceManager.AddService(typeof(IResultsService), Results);
             ServiceManager.AddService(typeof(ITestEnvironmentService), Environment);
             ServiceManager.AddService(typeof(IComponentService), Components);
@@ -26,6 +30,10 @@ namespace Agilent.TMDeveloper.Host
             ServiceManager.AddService(typeof(IResourceNameService), ResourceNames);
             ServiceManager.AddService(typeof(IUIService), UI);
             ServiceManager.AddService(typeof(IDriverAnalysisService), DriverAnalysis);
+            ServiceManager.AddService(typeof(IDriverSessionService), Sessions);
+            ServiceManager.AddService(typeof(IIOService), IO);
+            ServiceManager.AddService(typeof(IAssetInformationService), Assets);
+            ServiceManager.AddService(typeof(IAssetDescriptorService), AssetDescriptors);
         }
 
         public BaseServiceManager ServiceManager { get; private set; }
@@ -36,6 +44,10 @@ namespace Agilent.TMDeveloper.Host
         public ResourceNameService ResourceNames { get; private set; }
         public UIService UI { get; private set; }
         public DriverAnalysisService DriverAnalysis { get; private set; }
+        public DriverSessionService Sessions { get; private set; }
+        public IOService IO { get; private set; }
+        public AssetInformationService Assets { get; private set; }
+        public AssetDescriptorService AssetDescriptors { get; private set; }
 
         public void Dispose()
         {

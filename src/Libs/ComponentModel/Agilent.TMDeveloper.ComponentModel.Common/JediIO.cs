@@ -113,7 +113,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         /// <returns>The converted value of type T</returns>
         protected static T ConvertFromInvariantString<T>(string value) where T : IConvertible
         {
-            var converter = TypeDescriptor.GetConverter(typeof (T));
+            var converter = typeof (T) == typeof (bool) ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(typeof (T));
             try
             {
                 return (T) converter.ConvertFromInvariantString(value);
@@ -137,7 +137,7 @@ namespace Agilent.TMDeveloper.ComponentModel
         protected static List<T> ConvertFromStringToList<T>(string value, params char[] separator) where T : IConvertible
         {
             string[] values = value.Split(separator);
-            var typeconverter = TypeDescriptor.GetConverter(typeof (T));
+            var typeconverter = typeof (T) == typeof (bool) ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(typeof (T));
             try
             {
                 return new List<T>(Array.ConvertAll(values, v => (T) typeconverter.ConvertFromInvariantString(v)));

@@ -124,7 +124,7 @@ namespace Agilent.TMDeveloper.ComponentModel
             {
                 if (iResourceManager != null)
                 {
-                    while (System.Runtime.InteropServices.Marshal.ReleaseComObject(iResourceManager) > 0)
+                    while (System.Runtime.InteropServices.Marshal.IsComObject(iResourceManager) && System.Runtime.InteropServices.Marshal.ReleaseComObject(iResourceManager) > 0)
                     {
                     }
                 }
@@ -238,7 +238,7 @@ namespace Agilent.TMDeveloper.ComponentModel
                 if (m_iFormattedIO != null)
                 {
                     m_iFormattedIO.IO = null;
-                    while (System.Runtime.InteropServices.Marshal.ReleaseComObject(m_iFormattedIO) > 0)
+                    while (System.Runtime.InteropServices.Marshal.IsComObject(m_iFormattedIO) && System.Runtime.InteropServices.Marshal.ReleaseComObject(m_iFormattedIO) > 0)
                     {
                     }
                     m_iFormattedIO = null;
@@ -248,7 +248,7 @@ namespace Agilent.TMDeveloper.ComponentModel
                 {
                     m_iMessage.Close();
 
-                    while (System.Runtime.InteropServices.Marshal.ReleaseComObject(m_iMessage) > 0)
+                    while (System.Runtime.InteropServices.Marshal.IsComObject(m_iMessage) && System.Runtime.InteropServices.Marshal.ReleaseComObject(m_iMessage) > 0)
                     {
                     }
                     m_iMessage = null;
