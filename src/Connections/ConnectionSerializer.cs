@@ -36,13 +36,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
 		/// <summary>Creates an element of the connection file.</summary>
 		protected XmlNode CreateElement(IDesignerSerializationManager manager, string elementName)
 		{
-			XmlDocument document = (XmlDocument)manager.Context[typeof(XmlDocument)];
-			if (document == null)
-			{
-				document = new XmlDocument();
-				manager.Context.Push(document);
-			}
-			m_node = document.CreateElement(elementName);
+			m_node = Serialization.XmlDomSerializer.GetDocument(manager).CreateElement(elementName);
 			return m_node;
 		}
 

@@ -179,7 +179,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Serialization
 			property.SetValue(instance, TmTypeDescriptor.GetConverter(property).ConvertFromInvariantString(node.InnerText));
 		}
 
-		private static XmlDocument GetDocument(IDesignerSerializationManager manager)
+		/// <summary>Gets the document on the manager's context, pushing a new one there when there is none.</summary>
+		internal static XmlDocument GetDocument(IDesignerSerializationManager manager)
 		{
 			XmlDocument document = (XmlDocument)manager.Context[typeof(XmlDocument)];
 			if (document == null)
