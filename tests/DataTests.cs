@@ -201,6 +201,16 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             ReadOnlyCollection<string> items = new ReadOnlyCollection<string>(new List<string> { "a", "b" });
             Assert.Equal(items, DataContractSerializationHelper.Deserialize<ReadOnlyCollection<string>>(DataContractSerializationHelper.Serialize(items)));
             Assert.Equal(items, DataContractSerializationHelper.Deserialize<ReadOnlyCollection<string>>(DataContractSerializationHelper.SerializeXml(items)));
+            using (new StandInHost())
+            {
+                CalibrationData data = new CalibrationData();
+                data.Columns.Add("Freq", typeof(double));
+                data.Columns.Add("Loss", typeof(double), new Attribute[] { ParametricAttribute.Dependent });
+                data.AddRow(new object[] { 1e9, 0.5 });
+                CalibrationData copy = Assert.IsType<CalibrationData>(DataContractSerializationHelper.CoerceCalibrationData(data));
+                Assert.Equal(0.5, copy[0]["Loss"]);
+                Assert.Contains(ParametricAttribute.Dependent, copy.Columns["Loss"].Attributes.Cast<Attribute>());
+            }
         }
     }
 }

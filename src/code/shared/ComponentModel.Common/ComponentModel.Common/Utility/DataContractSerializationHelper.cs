@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Security;
 using System.Text;
 using System.Xml;
+using System.Xml.Schema;
 using System.Xml.Linq;
 using System.Reflection;
 using Agilent.TMDeveloper.ComponentModel.Data;
@@ -342,10 +343,33 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             }
             NetDataContractSerializer ser = new NetDataContractSerializer()
                 {Binder = new TmDataComponentBinder()};
-            using (XmlReader reader = XDocument.Parse(sBuilder.ToString()).CreateReader())
+            XDocument document = XDocument.Parse(sBuilder.ToString());
+            AddClrTypes(document);
+            using (XmlReader reader = document.CreateReader())
             {
                 var newValue = (TmDataComponent)ser.ReadObject(reader);
                 return newValue;
+            }
+        }
+
+        /// <summary>
+        /// Gives each value that carries only an xsi:type (as Mono's NetDataContractSerializer writes the items of an object array) the CLR type
+        /// and assembly that the NetDataContractSerializer reads back.
+        /// </summary>
+        /// <param name="document">The serialized data.</param>
+        private static void AddClrTypes(XDocument document)
+        {
+            XName xsiType = XName.Get("type", "http://www.w3.org/2001/XMLSchema-instance");
+            XNamespace serialization = "http://schemas.microsoft.com/2003/10/Serialization/";
+            foreach (XElement element in document.Descendants().Where(e => e.Attribute(xsiType) != null && e.Attribute(serialization + "Type") == null))
+            {
+                string[] contract = element.Attribute(xsiType).Value.Split(':');
+                XNamespace contractNamespace = element.GetNamespaceOfPrefix(contract[0]);
+                Type type = contractNamespace == XmlSchema.Namespace
+                    ? XmlSchemaType.GetBuiltInSimpleType(new XmlQualifiedName(contract[1], XmlSchema.Namespace)).Datatype.ValueType
+                    : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(contractNamespace.NamespaceName.Split('/').Last() + "." + contract[1])).First(t => t != null);
+                element.SetAttributeValue(serialization + "Type", type.FullName);
+                element.SetAttributeValue(serialization + "Assembly", type.Assembly.FullName);
             }
         }
 
