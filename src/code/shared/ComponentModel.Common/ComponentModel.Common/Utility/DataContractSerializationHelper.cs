@@ -367,7 +367,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                 XNamespace contractNamespace = element.GetNamespaceOfPrefix(contract[0]);
                 Type type = contractNamespace == XmlSchema.Namespace
                     ? XmlSchemaType.GetBuiltInSimpleType(new XmlQualifiedName(contract[1], XmlSchema.Namespace)).Datatype.ValueType
-                    : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(contractNamespace.NamespaceName.Split('/').Last() + "." + contract[1])).First(t => t != null);
+                    : Serialization.RuntimeDeserializer.ResolveType(null, contractNamespace.NamespaceName.Split('/').Last() + "." + contract[1]);
                 element.SetAttributeValue(serialization + "Type", type.FullName);
                 element.SetAttributeValue(serialization + "Assembly", type.Assembly.FullName);
             }
