@@ -276,11 +276,6 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 		}
 
 		#region ISequenceRuntime
-		SequenceItemCollection ISequenceRuntime.Items
-		{
-			get { return m_items; }
-		}
-
 		ExecutionNode[] ISequenceRuntime.ExecutionNodes
 		{
 			get { return GetExecutionNodes(true, false); }
