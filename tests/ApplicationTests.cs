@@ -61,10 +61,12 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
         {
             using (StandInHost host = new StandInHost())
             {
+                host.Environment.Conditions.SetCondition("TracingEnabled", true);
                 BenchApp app = new BenchApp();
                 TestPlan plan = app.LoadTestPlanToEdit(Construction(
                     new TestPlanConstructionTestData("T1", false, null, null, null),
                     new TestPlanConstructionTestData("T2", null, null, 0, Outcome.Pass)));
+                Assert.Equal(TmTraceLevel.Debug, TmTraceSwitch.IOMonitorSwitch.Level);
                 Sequence sequence = plan.ActiveSequence;
                 Assert.Equal(new[] { "T2", "T1" }, sequence.Items.Select(i => i.Child.Site.Name));
                 Assert.False(sequence.Items["T1"].Selected);

@@ -168,7 +168,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             provider.TestStatusChanged += (s, e) => changed.Add(e.TestStatusKey);
             provider.SetStatus(null, "TM:/P/T1", Outcome.Pass);
             provider.SetStatus(null, "TM:/P/T2", Outcome.Indeterminate);
-            Assert.Equal(new[] { "TM:/P/T1", "TM:/P/T2" }, changed);
+            provider.SetStatus(null, "TM:/P/T3", new Outcome(PrimaryOutcome.Invalid));
+            Assert.Equal(new[] { "TM:/P/T1", "TM:/P/T2", "TM:/P/T3" }, changed);
             Assert.Equal(Outcome.Pass, provider.GetStatus(null, "TM:/P/T1"));
 
             XmlDocument document = new XmlDocument();
@@ -179,6 +180,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             provider.Deserialize(null, saved);
             Assert.Equal(Outcome.Pass, provider.GetStatus(null, "TM:/P/T1"));
             Assert.Equal(Outcome.Indeterminate, provider.GetStatus(null, "TM:/P/T2"));
+            Assert.Equal(new Outcome(PrimaryOutcome.Invalid), provider.GetStatus(null, "TM:/P/T3"));
         }
 
         [Fact]

@@ -170,8 +170,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
 			foreach (XmlNode node in xml)
 			{
-				SetStatus(caller, node.Attributes["Key"].Value, (Outcome)typeof(Outcome).GetField(node.InnerText).GetValue(null),
-					new Guid(node.Attributes["ResultId"].Value));
+				System.Reflection.FieldInfo field = typeof(Outcome).GetField(node.InnerText);
+				Outcome outcome = field != null ? (Outcome)field.GetValue(null)
+					: new Outcome((PrimaryOutcome)Enum.Parse(typeof(PrimaryOutcome), node.InnerText));
+				SetStatus(caller, node.Attributes["Key"].Value, outcome, new Guid(node.Attributes["ResultId"].Value));
 			}
 		}
 

@@ -75,7 +75,7 @@ namespace Agilent.TMDeveloper.ComponentModel
       get { return (TmTraceLevel)SwitchSetting; }
       set
       {
-        if (value < TmTraceLevel.Off || value > TmTraceLevel.Status)
+        if (value < TmTraceLevel.Off || value > TmTraceLevel.Debug)
         {
           throw new ArgumentException(String.Format("TraceSwitchInvalidLevel"));
         }
@@ -378,11 +378,11 @@ namespace Agilent.TMDeveloper.ComponentModel
         Trace.WriteLine(string.Format("TraceSwitchLevelTooLow", args));
         return; // don't need to check the upper level
       }
-      if (level > 8)
+      if (level > (int)TmTraceLevel.Debug)
       {
         args = new object[1];
         args[0] = DisplayName;
-        SwitchSetting = 8;
+        SwitchSetting = (int)TmTraceLevel.Debug;
         Trace.WriteLine(string.Format("TraceSwitchLevelTooHigh", args));
       }
     }
