@@ -30,7 +30,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
     {
         public void Open(string acquisitionName) { InitializeIO(acquisitionName); }
         public double MeasureDc(double range) { return IO.Query<double>("CONF:VOLT:DC {0};:READ?", range); }
-        public bool AutoZero { get { return IO.Query<bool>("ZERO:AUTO?"); } }
+        public bool AutoZero { get { return IO.Query<bool>("ZERO:AUTO?"); } set { IO.Write("ZERO:AUTO {0}", value); } }
+        public bool AutoRange(bool on) { return IO.Query<bool>("VOLT:RANG:AUTO {0};:VOLT:RANG:AUTO?", on); }
     }
 
     public class DmmAsset : AssetDescriptor
@@ -106,6 +107,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 Assert.Equal(1.234, driver.MeasureDc(10));
                 Assert.Contains("CONF:VOLT:DC 10;:READ?", instrument.Written);
                 Assert.True(driver.AutoZero);
+                driver.AutoZero = false;
+                instrument.SetReply("VOLT:RANG:AUTO ON;:VOLT:RANG:AUTO?", "1");
+                Assert.True(driver.AutoRange(true));
+                Assert.Equal(new[] { "ZERO:AUTO OFF", "VOLT:RANG:AUTO ON;:VOLT:RANG:AUTO?" }, instrument.Written.Skip(instrument.Written.Count - 2));
 
                 TriggerConverter trigger = new TriggerConverter();
                 Assert.Equal(Trigger.Immediate, trigger.ConvertFromInvariantString("imm"));

@@ -50,7 +50,7 @@ namespace Agilent.TMDeveloper.ComponentModel
             try
             {
                 m_IO.Timeout = timeout;
-                var strArgs = Array.ConvertAll(args, arg => TypeDescriptor.GetConverter(arg).ConvertToInvariantString(arg));
+                var strArgs = Array.ConvertAll(args, arg => (arg is bool ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(arg)).ConvertToInvariantString(arg));
                 var message = string.Format(CultureInfo.InvariantCulture, cmd, strArgs);
                 TracedWrite(message);
                 var strResult = TracedRead();
@@ -85,7 +85,7 @@ namespace Agilent.TMDeveloper.ComponentModel
             try
             {
                 m_IO.Timeout = timeout;
-                var strArgs = Array.ConvertAll(args, arg => TypeDescriptor.GetConverter(arg).ConvertToInvariantString(arg));
+                var strArgs = Array.ConvertAll(args, arg => (arg is bool ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(arg)).ConvertToInvariantString(arg));
                 var message = string.Format(CultureInfo.InvariantCulture, cmd, strArgs);
                 TracedWrite(message);
                 if (m_recorder != null)
