@@ -207,9 +207,22 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 data.Columns.Add("Freq", typeof(double));
                 data.Columns.Add("Loss", typeof(double), new Attribute[] { ParametricAttribute.Dependent });
                 data.AddRow(new object[] { 1e9, 0.5 });
-                CalibrationData copy = Assert.IsType<CalibrationData>(DataContractSerializationHelper.CoerceCalibrationData(data));
-                Assert.Equal(0.5, copy[0]["Loss"]);
-                Assert.Contains(ParametricAttribute.Dependent, copy.Columns["Loss"].Attributes.Cast<Attribute>());
+                data.AddRow(new object[] { 2e9, 0.75 });
+                data.Agency = "Cal lab";
+                data.Expiration = new DateTime(2030, 1, 2);
+                foreach (CalibrationData copy in new[] {
+                    (CalibrationData)DataContractSerializationHelper.CoerceCalibrationData(data),
+                    DataContractSerializationHelper.Deserialize<CalibrationData>(DataContractSerializationHelper.Serialize(data)),
+                    DataContractSerializationHelper.Deserialize<CalibrationData>(DataContractSerializationHelper.SerializeXml(data)) })
+                {
+                    Assert.Equal(new object[] { 1e9, 0.5, 2e9, 0.75 }, new[] { copy[0]["Freq"], copy[0]["Loss"], copy[1]["Freq"], copy[1]["Loss"] });
+                    Assert.Equal(new object[] { "Cal lab", new DateTime(2030, 1, 2) }, new object[] { copy.Agency, copy.Expiration });
+                    Assert.Contains(ParametricAttribute.Dependent, copy.Columns["Loss"].Attributes.Cast<Attribute>());
+                }
+                DrivingData points = DataContractSerializationHelper.Deserialize<DrivingData>(DataContractSerializationHelper.Serialize(Points()));
+                Assert.Equal(new object[] { 1e9, 2e9 }, points.AllRows.Cast<DrivingData.Row>().Select(r => r["Freq"]));
+                CalibrationDataRequest request = new CalibrationDataRequest(new object(), "Path loss", typeof(CalibrationData));
+                Assert.Equal("Path loss", DataContractSerializationHelper.Deserialize<CalibrationDataRequest>(DataContractSerializationHelper.SerializeXml(request)).Label);
             }
         }
     }

@@ -220,7 +220,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                 byte[] buffer = Convert.FromBase64String(data); 
 
                 // Create XmlDictionaryReader 
-                using (XmlDictionaryReader reader = XmlDictionaryReader.CreateBinaryReader(buffer, XmlDictionaryReaderQuotas.Max))
+                using (XmlDictionaryReader binaryReader = XmlDictionaryReader.CreateBinaryReader(buffer, XmlDictionaryReaderQuotas.Max))
+                using (XmlDictionaryReader reader = XmlDictionaryReader.CreateDictionaryReader(AddClrTypes(XDocument.Load(binaryReader, LoadOptions.PreserveWhitespace)).CreateReader()))
                 {
                     // Return the deserialized object.
                     var serializer = new NetDataContractSerializer();
@@ -230,9 +231,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             }
             else
             {
-                using (TextReader textReader = new StringReader(data))
-                using (XmlReader xmlReader = XmlReader.Create(textReader))
-                using (XmlDictionaryReader dictReader = XmlDictionaryReader.CreateDictionaryReader(xmlReader))
+                using (XmlDictionaryReader dictReader = XmlDictionaryReader.CreateDictionaryReader(AddClrTypes(XDocument.Parse(data, LoadOptions.PreserveWhitespace)).CreateReader()))
                 {
                     var serializer = new NetDataContractSerializer()
                     {
@@ -357,20 +356,26 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
         /// and assembly that the NetDataContractSerializer reads back.
         /// </summary>
         /// <param name="document">The serialized data.</param>
-        private static void AddClrTypes(XDocument document)
+        /// <returns>The <paramref name="document"/>.</returns>
+        private static XDocument AddClrTypes(XDocument document)
         {
             XName xsiType = XName.Get("type", "http://www.w3.org/2001/XMLSchema-instance");
             XNamespace serialization = "http://schemas.microsoft.com/2003/10/Serialization/";
             foreach (XElement element in document.Descendants().Where(e => e.Attribute(xsiType) != null && e.Attribute(serialization + "Type") == null))
             {
                 string[] contract = element.Attribute(xsiType).Value.Split(':');
-                XNamespace contractNamespace = element.GetNamespaceOfPrefix(contract[0]);
-                Type type = contractNamespace == XmlSchema.Namespace
-                    ? XmlSchemaType.GetBuiltInSimpleType(new XmlQualifiedName(contract[1], XmlSchema.Namespace)).Datatype.ValueType
-                    : Serialization.RuntimeDeserializer.ResolveType(null, contractNamespace.NamespaceName.Split('/').Last() + "." + contract[1]);
+                XNamespace contractNamespace = contract.Length > 1 ? element.GetNamespaceOfPrefix(contract[0]) : element.GetDefaultNamespace();
+                // An array's contract is ArrayOf and its item's name, in the item's namespace or, for a built-in item type, in the arrays namespace.
+                bool array = contract.Last().StartsWith("ArrayOf", StringComparison.Ordinal);
+                string name = array ? contract.Last().Substring("ArrayOf".Length) : contract.Last();
+                Type type = contractNamespace != XmlSchema.Namespace && contractNamespace != "http://schemas.microsoft.com/2003/10/Serialization/Arrays"
+                    ? Serialization.RuntimeDeserializer.ResolveType(null, contractNamespace.NamespaceName.Split('/').Last() + "." + name)
+                    : name == "anyType" ? typeof(object) : XmlSchemaType.GetBuiltInSimpleType(new XmlQualifiedName(name, XmlSchema.Namespace)).Datatype.ValueType;
+                type = array ? type.MakeArrayType() : type;
                 element.SetAttributeValue(serialization + "Type", type.FullName);
                 element.SetAttributeValue(serialization + "Assembly", type.Assembly.FullName);
             }
+            return document;
         }
 
         /// <summary>
