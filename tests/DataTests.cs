@@ -78,6 +78,20 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
         }
 
         [Fact]
+        public void TestTakesTheDrivingDataItLeavesNullFromTheHost()
+        {
+            using (StandInHost host = new StandInHost())
+            {
+                host.Data.SetData(null, "Points", Points());
+                StoredPointsTest test = new StoredPointsTest();
+                new TmContainer(host.ServiceManager).Add(test, "T");
+                Assert.Equal(new[] { "p1", "p2" }, ((ITestRuntime)test).GetExecutionNodes(true, true).Select(n => n.Name));
+                Assert.True(host.Data.RemoveData(null, "Points", typeof(DrivingData)));
+                Assert.Throws<DataComponentNotFoundException>(() => host.Data.GetData(null, "Points", typeof(DrivingData)));
+            }
+        }
+
+        [Fact]
         public void CalibrationDataKeepsItsFieldsThroughBinarySerialization()
         {
             using (new StandInHost())
@@ -225,5 +239,13 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 Assert.Equal("Path loss", DataContractSerializationHelper.Deserialize<CalibrationDataRequest>(DataContractSerializationHelper.SerializeXml(request)).Label);
             }
         }
+    }
+}
+namespace Agilent.TMDeveloper.ComponentModel.Tests
+{
+    public class StoredPointsTest : Test
+    {
+        [Resource(ResourceKind.DrivingData, "Points")]
+        private DrivingData m_points;
     }
 }

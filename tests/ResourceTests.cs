@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Agilent.TMDeveloper.ComponentModel;
+using Agilent.TMDeveloper.ComponentModel.Data;
 using Agilent.TMDeveloper.ComponentModel.Utility;
 using Agilent.TMDeveloper.Host;
 using Agilent.TMFramework.ComponentModel;
@@ -22,6 +23,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
 
         [UserDefined, DefaultValue("Low")]
         public string Range { get { return m_range; } set { m_range = value; } }
+
+        [UserDefined]
+        public CalibrationData InputLoss { get; set; }
     }
 
     /// <summary>A test that needs a 34401A and a DMM driver session.</summary>
@@ -61,6 +65,15 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
     {
     }
 
+    public class StationApp : TestApplication
+    {
+        protected override void InitializeChildComponents()
+        {
+            base.InitializeChildComponents();
+            CreateTestPlanInfo(typeof(ResourcePlan), "ResourcePlan", "ResourcePlan", "Resource plan", "Needs a DMM", "1.0");
+        }
+    }
+
     public class ResourceTests
     {
         private static ResourcePlan Plan(StandInHost host)
@@ -70,17 +83,22 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             return plan;
         }
 
-        private static RangedDmm Bind(StandInHost host, ResourcePlan plan, string model, DateTime expiration)
+        private static RangedDmm Identify(StandInHost host, TestPlan plan, string model, DateTime expiration)
         {
             ResourceDescriptor dmm = ResourceAnalyzer.GetResources(plan).Cast<ResourceDescriptor>().First(r => r.AcquisitionName == "Dmm");
             RangedDmm asset = (RangedDmm)host.Components.GetComponent(plan, typeof(RangedDmm), ((IResourceAnalysisContainer)plan).ResourceAnalysisContainer(), "DmmRangedDmm", false);
             ResourceAnalyzer.SetStandardProperties(plan, dmm, new ManufacturerInformation("Agilent Technologies", model, "MY1", new string[0], "1"),
                 new CalibrationStatus("C1", expiration.AddYears(-1), expiration), new EnvironmentalConditions(), new EquipmentTrackingInformation(), null);
-            host.ResourceNames.Bind(plan.ActiveSequence.Items["T1"].Child, "Dmm", "Station.Dmm1");
             return asset;
         }
 
-        private static ResourceStatusInfo DmmStatus(ResourcePlan plan, out bool allFound)
+        private static RangedDmm Bind(StandInHost host, ResourcePlan plan, string model, DateTime expiration)
+        {
+            host.ResourceNames.Bind(plan.ActiveSequence.Items["T1"].Child, "Dmm", "Station.Dmm1");
+            return Identify(host, plan, model, expiration);
+        }
+
+        private static ResourceStatusInfo DmmStatus(TestPlan plan, out bool allFound)
         {
             Dictionary<string, ReadOnlyCollection<ResourceStatusInfo>> statuses;
             allFound = plan.CheckResources(false, out statuses);
@@ -122,6 +140,20 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
         }
 
         [Fact]
+        public void ApplicationsMappingHoldsForThePlansTests()
+        {
+            using (StandInHost host = new StandInHost())
+            {
+                TestPlan plan = new StationApp().LoadTestPlanToEdit(new TestPlanConstructionInfo("TM:/StationApp/ResourcePlan",
+                    new[] { new TestPlanConstructionItem("ResourcePlan", null, new[] { new ResourceMappingData("Station.Dmm1", "Dmm") }) }, null));
+                Identify(host, plan, "34401A", DateTime.Now.AddYears(1));
+                bool allFound;
+                Assert.Equal(ResourceStatus.Present, DmmStatus(plan, out allFound).Status);
+                Assert.False(host.ResourceNames.IsBound(plan.ActiveSequence.Items["T1"].Child, "DmmSession"));
+            }
+        }
+
+        [Fact]
         public void ConfigurablePropertiesOfferDefaultsValuesAndValidity()
         {
             using (StandInHost host = new StandInHost())
@@ -139,6 +171,14 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 Assert.True(ResourceAnalyzer.IsValid(plan, dmm, range, out message));
                 ResourceAnalyzer.SetValue(plan, dmm, range, "Medium");
                 Assert.False(ResourceAnalyzer.IsValid(plan, dmm, range, out message));
+
+                ConfigurablePropertyDescriptor inputLoss = ResourceAnalyzer.GetResourceProperties(dmm, plan).Cast<ConfigurablePropertyDescriptor>().Single(p => p.Name == "InputLoss");
+                ResourceAnalyzer.SetValue(plan, dmm, inputLoss, new CalibrationData { TimeStamp = DateTime.Now.AddDays(-1) });
+                host.CalibrationData.SetData(plan, asset.InputLoss, StorageFlags.None);
+                CalibrationDataRequest request = new CalibrationDataRequest(host.CalibrationData.GenerateSubjectOfCalibrationId(plan, asset), "", typeof(CalibrationData));
+                Assert.Same(asset.InputLoss, host.CalibrationData.GetData(plan, request));
+                host.CalibrationData.InvalidateData(plan, request, StorageFlags.None);
+                Assert.Null(host.CalibrationData.GetData(plan, request, false));
             }
         }
 

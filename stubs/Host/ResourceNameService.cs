@@ -1,11 +1,13 @@
 // Stand-in for the test executive's resource name service (not available here): it keeps the bindings of
-// acquisition names to station resources and the redirections that components add, and resolves a
-// requested name through them, asking a component's CustomResourceRedirection where it has one.
+// acquisition names to station resources (a binding on a component holds for the components under it) and
+// the redirections that components add, and resolves a requested name through them, asking a component's
+// CustomResourceRedirection where it has one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Utility;
+using Agilent.TMFramework.ComponentModel.Utility;
 
 namespace Agilent.TMDeveloper.Host
 {
@@ -23,11 +25,23 @@ namespace Agilent.TMDeveloper.Host
         private readonly List<Redirection> m_redirections = new List<Redirection>();
         private readonly List<CustomResourceRedirection> m_redirectors = new List<CustomResourceRedirection>();
 
-        /// <summary>The station resource bound to an acquisition name of an owner, or null.</summary>
+        /// <summary>
+        /// The station resource bound to an acquisition name of an owner or, where the owner has none, of the nearest
+        /// component above it that has one; or null.
+        /// </summary>
         public string GetBinding(object owner, string acquisitionId)
         {
+            return m_bindings.Keys.Where(k => k.Value == acquisitionId).Select(k => FindBinding(k.Key, owner, acquisitionId, null)).FirstOrDefault(r => r != null);
+        }
+
+        /// <summary>Walks down from a component to the owner, each binding on the way replacing the one above it.</summary>
+        private string FindBinding(object component, object owner, string acquisitionId, string binding)
+        {
             string resourceId;
-            return m_bindings.TryGetValue(new KeyValuePair<object, string>(owner, acquisitionId), out resourceId) ? resourceId : null;
+            binding = m_bindings.TryGetValue(new KeyValuePair<object, string>(component, acquisitionId), out resourceId) ? resourceId : binding;
+            ITmRuntime runtime = component as ITmRuntime;
+            return component == owner ? binding
+                : runtime == null ? null : runtime.ChildComponents.Cast<object>().Select(c => FindBinding(c, owner, acquisitionId, binding)).FirstOrDefault(r => r != null);
         }
 
         public void Bind(object owner, string acquisitionId, string resourceId)

@@ -23,6 +23,8 @@ namespace Agilent.TMDeveloper.Host
             IO = new IOService(Sessions);
             Assets = new AssetInformationService();
             AssetDescriptors = new AssetDescriptorService();
+            Data = new TmDataService();
+            CalibrationData = new CalibrationDataService();
             ServiceManager.AddService(typeof(IResultsService), Results);
             ServiceManager.AddService(typeof(ITestEnvironmentService), Environment);
             ServiceManager.AddService(typeof(IComponentService), Components);
@@ -34,6 +36,8 @@ namespace Agilent.TMDeveloper.Host
             ServiceManager.AddService(typeof(IIOService), IO);
             ServiceManager.AddService(typeof(IAssetInformationService), Assets);
             ServiceManager.AddService(typeof(IAssetDescriptorService), AssetDescriptors);
+            ServiceManager.AddService(typeof(ITmDataService), Data);
+            ServiceManager.AddService(typeof(ICalibrationDataService), CalibrationData);
         }
 
         public BaseServiceManager ServiceManager { get; private set; }
@@ -48,6 +52,8 @@ namespace Agilent.TMDeveloper.Host
         public IOService IO { get; private set; }
         public AssetInformationService Assets { get; private set; }
         public AssetDescriptorService AssetDescriptors { get; private set; }
+        public TmDataService Data { get; private set; }
+        public CalibrationDataService CalibrationData { get; private set; }
 
         public void Dispose()
         {
