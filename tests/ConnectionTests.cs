@@ -8,6 +8,7 @@ using Agilent.TMDeveloper.ComponentModel.Connections;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
 using Agilent.TMDeveloper.ComponentModel.Serialization;
 using Agilent.TMDeveloper.Host;
+using Agilent.TMFramework.ComponentModel;
 using Xunit;
 
 namespace Agilent.TMDeveloper.ComponentModel.Tests
@@ -82,19 +83,46 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.Equal("Both ends are connected to the same port.", error.Message);
         }
 
-        [Fact]
-        public void PromptsGiveTheOneThatApplies()
+        private static StandInHost Station(string model)
         {
-            FilterProvider station = new FilterProvider(filter => filter == "asset.IsModel(\"34401A\")");
-            Prompt simple = new Prompt(PromptKind.Simple, false, "", "cable.png", "Connect DMM to J1");
-            Assert.Equal("Connect DMM to J1", simple.GetPrompt(station).Text);
+            StandInHost host = new StandInHost();
+            DmmAsset dmm = new DmmAsset();
+            dmm.Initialize("DMM1", new ManufacturerInformation("Agilent Technologies", model, "MY1", new[] { "001" }, "1"), new EnvironmentalConditions(), new CalibrationStatus());
+            host.AssetDescriptors.Add("DMM1", dmm);
+            return host;
+        }
 
-            FilteredPromptCollection prompts = new FilteredPromptCollection
+        [Fact]
+        public void PromptsAndPathElementsFollowTheStationsAssets()
+        {
+            foreach (string model in new[] { "34401A", "34402A" })
             {
-                new FilteredPromptInfo(false, "", "", "Use the 34402A cable", "asset.IsModel(\"34402A\")"),
-                new FilteredPromptInfo(false, "", "", "Use the 34401A cable", "asset.IsModel(\"34401A\")"),
-            };
-            Assert.Equal("Use the 34401A cable", new Prompt(PromptKind.Filtered, prompts).GetPrompt(station).Text);
+                using (StandInHost host = Station(model))
+                {
+                    Prompt simple = new Prompt(PromptKind.Simple, false, "", "cable.png", "Connect DMM to J1");
+                    Assert.Equal("Connect DMM to J1", simple.GetPrompt(host.Filters).Text);
+                    FilteredPromptCollection prompts = new FilteredPromptCollection
+                    {
+                        new FilteredPromptInfo(false, "", "", "Use the 34402A cable", "DMM1.IsModel(\"34402A\") && (DMM1.HasOptions(\"001\"))"),
+                        new FilteredPromptInfo(false, "", "", "Use the 34401A cable", "!IsModel(\"34402A\") || HasOptions(\"002\")"),
+                    };
+                    Assert.Equal("Use the " + model + " cable", new Prompt(PromptKind.Filtered, prompts).GetPrompt(host.Filters).Text);
+
+                    Bench bench = new Bench();
+                    new TmContainer(host.ServiceManager).Add(bench, "Bench");
+                    TwoEndPath path = new TwoEndPath { Module = bench };
+                    PathElementCollection through34401 = path.PathElements.Add();
+                    through34401.Filter = "DMM1.IsModel(\"3440[1]A\")";
+                    PathElementCollection through34402 = path.PathElements.Add();
+                    through34402.Filter = "DMM1.IsModel(\"34402A\")";
+                    Assert.Same(model == "34401A" ? through34401 : through34402, path.GetActivePathElements());
+
+                    IExpressionEvaluator unreadable = host.Filters.MakeExpression("DMM1.Range > 3");
+                    Assert.False(host.Filters.ValidateFilter(unreadable));
+                    Assert.Throws<FormatException>(() => unreadable.Evaluate(null));
+                    Assert.True(host.Filters.ValidateFilter(host.Filters.MakeExpression(through34402.Filter)));
+                }
+            }
             Assert.Equal("Ready", new DisconnectPrompt(PromptKind.Simple, false, "", "", "Unplug", "Ready").State);
         }
 
@@ -115,7 +143,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.NotEqual(fromIdle.Name, fromReady.Name);
 
             PromptInfo prompt;
-            state.GetPrompt("Idle", new FilterProvider(f => true), out prompt);
+            state.GetPrompt("Idle", new FilterProvider(new AssetDescriptorService()), out prompt);
             Assert.Equal("From idle", prompt.Text);
         }
 
@@ -128,6 +156,14 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             ExclusionsSet exclusions = new ExclusionsSet();
             exclusions.DeduceExcludedPaths(new Path[] { first, second });
             Assert.Equal(new[] { "DmmToUut2" }, exclusions.GetAllExcludedPaths("DmmToUut"));
+
+            TwoEndPath srcToDut = new TwoEndPath("SrcToDut", new PathEnd("SRC2", "RF OUT"), new PathEnd("DUT", "RF IN")) { Module = new Bench() };
+            TwoEndPath srcToPm = new TwoEndPath("SrcToPm", new PathEnd("SRC2", "RF OUT"), new PathEnd("PM", "IN")) { Module = new Bench() };
+            TwoEndPath dutToSa = new TwoEndPath("DutToSa", new PathEnd("DUT", "RF OUT"), new PathEnd("SA", "RF IN")) { Module = new Bench() };
+            foreach (TwoEndPath path in new[] { srcToDut, srcToPm, dutToSa }) path.PathElements.Add();
+            exclusions.DeduceExcludedPaths(new Path[] { srcToDut, srcToPm, dutToSa });
+            Assert.Equal(new[] { "SrcToDut", "SrcToPm" }, exclusions.Single().ExcludedPaths);
+            Assert.Empty(exclusions.GetAllExcludedPaths("DutToSa"));
         }
 
         [Fact]

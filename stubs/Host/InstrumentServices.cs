@@ -4,6 +4,7 @@
 // the library's, over the simulated VISA.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMFramework.ComponentModel;
 
@@ -126,6 +127,12 @@ namespace Agilent.TMDeveloper.Host
         public void Add(string name, AssetDescriptor asset)
         {
             m_assets[name] = asset;
+        }
+
+        /// <summary>The asset descriptors of the station.</summary>
+        public IEnumerable<AssetDescriptor> Assets
+        {
+            get { return m_assets.Values.OfType<AssetDescriptor>(); }
         }
 
         public object GetAssetDescriptor(object requestor, string nameKey, Type expectedType, bool throwException)

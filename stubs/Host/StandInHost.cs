@@ -2,6 +2,7 @@
 // components find as their default provider and adds the host services to it.
 using System;
 using Agilent.TMDeveloper.ComponentModel;
+using Agilent.TMDeveloper.ComponentModel.Connections;
 using Agilent.TMFramework.ComponentModel;
 
 namespace Agilent.TMDeveloper.Host
@@ -25,6 +26,7 @@ namespace Agilent.TMDeveloper.Host
             AssetDescriptors = new AssetDescriptorService();
             Data = new TmDataService();
             CalibrationData = new CalibrationDataService();
+            Filters = new FilterProvider(AssetDescriptors);
             ServiceManager.AddService(typeof(IResultsService), Results);
             ServiceManager.AddService(typeof(ITestEnvironmentService), Environment);
             ServiceManager.AddService(typeof(IComponentService), Components);
@@ -38,6 +40,7 @@ namespace Agilent.TMDeveloper.Host
             ServiceManager.AddService(typeof(IAssetDescriptorService), AssetDescriptors);
             ServiceManager.AddService(typeof(ITmDataService), Data);
             ServiceManager.AddService(typeof(ICalibrationDataService), CalibrationData);
+            ServiceManager.AddService(typeof(IFilterProvider), Filters);
         }
 
         public BaseServiceManager ServiceManager { get; private set; }
@@ -54,6 +57,7 @@ namespace Agilent.TMDeveloper.Host
         public AssetDescriptorService AssetDescriptors { get; private set; }
         public TmDataService Data { get; private set; }
         public CalibrationDataService CalibrationData { get; private set; }
+        public FilterProvider Filters { get; private set; }
 
         public void Dispose()
         {

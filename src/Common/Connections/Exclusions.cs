@@ -161,7 +161,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                     {
                         if( pathEndDictionary.ContainsKey( pathEnd ) )
                         {
-                            pathEndDictionary[pathEnd].ExcludedPaths.Add( path.Name );
+                            if( !pathEndDictionary[pathEnd].Contains( path.Name ) ) pathEndDictionary[pathEnd].ExcludedPaths.Add( path.Name );
                         }
                         else
                         {
@@ -179,7 +179,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                     {
                         if( pathEndDictionary.ContainsKey( connectionPoint.Point1 ) )
                         {
-                            pathEndDictionary[connectionPoint.Point1].ExcludedPaths.Add( path.Name );
+                            if( !pathEndDictionary[connectionPoint.Point1].Contains( path.Name ) ) pathEndDictionary[connectionPoint.Point1].ExcludedPaths.Add( path.Name );
                         }
                         else
                         {
@@ -193,7 +193,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                         {
                             if( pathEndDictionary.ContainsKey( connectionPoint.Point2 ) )
                             {
-                                pathEndDictionary[connectionPoint.Point2].ExcludedPaths.Add( path.Name );
+                                if( !pathEndDictionary[connectionPoint.Point2].Contains( path.Name ) ) pathEndDictionary[connectionPoint.Point2].ExcludedPaths.Add( path.Name );
                             }
                             else
                             {
