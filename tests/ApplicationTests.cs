@@ -22,6 +22,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
         {
             base.InitializeChildComponents();
             CreateTestPlanInfo(typeof(TwoTestPlan), "Plan", "Plan", "Two test plan", "Runs T1 and T2", "1.0");
+            SetVariantTestPlanConstructionItem(CreateTestPlanVariantInfo("Plan", "Quick", "Quick", "T2 first, without T1"), new TestPlanConstructionItem("Quick",
+                new[] { new TestPlanConstructionTestData("T1", false, null, null, null), new TestPlanConstructionTestData("T2", null, null, 0, null) }, null));
         }
 
         public void SetUut(ResourceDescriptor uut) { UutResourceDescriptor = uut; }
@@ -41,7 +43,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             using (new StandInHost())
             {
                 BenchApp app = new BenchApp();
-                Assert.Equal(new[] { "TM:/BenchApp/Plan" }, app.ListTestPlans().Select(p => p.Identifier));
+                Assert.Equal(new[] { "TM:/BenchApp/Plan", "TM:/BenchApp/Plan_Quick" }, app.ListTestPlans().Select(p => p.Identifier));
+                Sequence quick = app.LoadTestPlanToEdit(new TestPlanConstructionInfo("TM:/BenchApp/Plan_Quick", null, null)).ActiveSequence;
+                Assert.Equal(new[] { "T2", "T1" }, quick.Items.Select(i => i.Child.Site.Name));
+                Assert.False(quick.Items["T1"].Selected);
                 Assert.ThrowsAny<Exception>(() => app.GetTestPlanInfo("TM:/BenchApp/Nothing"));
                 Assert.Throws<ComponentNotFoundException>(() => app.LoadTestPlanToEdit(new TestPlanConstructionInfo("Plan", null, null)));
             }

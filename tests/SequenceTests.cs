@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Data;
 using Agilent.TMDeveloper.ComponentModel.Utility;
@@ -106,6 +107,39 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 second.ActiveSequence.Run();
                 Assert.Equal(Outcome.Pass, second.ActiveSequence.Outcome);
                 Assert.Equal(Outcome.NotRun, ((Test)second.ActiveSequence.Items["T2"].Child).Outcome);
+            }
+        }
+
+        [Fact]
+        public void ItemBreakpointsAndSteppingStopTheRunUntilResumed()
+        {
+            using (StandInHost host = new StandInHost())
+            {
+                Sequence sequence = new Sequence { Locator = "TM:/Bench/Sequence" };
+                new TmContainer(host.ServiceManager).Add(sequence, "Sequence");
+                SweepTest first = new SweepTest { Locator = "TM:/Bench/T1" }, second = new SweepTest { Locator = "TM:/Bench/T2", Measure = (row, i) => Outcome.Fail };
+                sequence.Items.Add(first, "T1");
+                sequence.Items.Add(second, "T2").Breakpoint = true;
+                ISequenceRuntime runtime = sequence;
+                AutoResetEvent broke = new AutoResetEvent(false);
+                runtime.BreakPointReached += (s, e) => broke.Set();
+                sequence.Run();
+                Assert.False(broke.WaitOne(0));
+                int calls = second.Calls;
+
+                ((IConfigurationDataService)host.ServiceManager.GetService(typeof(IConfigurationDataService))).SetData(null, "Application.BreakPointsEnabled", true);
+                Thread run = new Thread(() => sequence.Run());
+                run.Start();
+                Assert.True(broke.WaitOne(5000));
+                Assert.Equal(TmExecutableState.Paused, runtime.State);
+                Assert.Equal(new[] { 4, calls }, new[] { first.Calls, second.Calls });
+                runtime.Step();
+                Assert.True(broke.WaitOne(5000));
+                Assert.Equal(calls, second.Calls);
+                runtime.Resume();
+                Assert.True(run.Join(5000));
+                Assert.Equal(2 * calls, second.Calls);
+                Assert.Equal(Outcome.Fail, sequence.Outcome);
             }
         }
 

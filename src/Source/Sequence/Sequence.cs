@@ -147,8 +147,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
 			internal void ResetDesignedOrder()
 			{
-				m_items.Clear();
-				m_items.AddRange(m_designedOrder);
+				m_designedOrder.Clear();
+				m_designedOrder.AddRange(m_items);
 			}
 
 			public IEnumerator<SequenceItem> GetEnumerator()
@@ -198,7 +198,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 			return m_items.Where(i => i.IsEnabled(false) && i.Selected).Select(i => i.Child).ToList();
 		}
 
-		/// <summary>Puts the items back in their designed order.</summary>
+		/// <summary>Makes the items' order as configured so far their designed order, from which later configuration moves them.</summary>
 		public void ResetrDesignedOrdinals()
 		{
 			m_items.ResetDesignedOrder();
@@ -218,12 +218,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 				{
 					continue;
 				}
-				if (item.Breakpoint && m_breakPointReached != null)
-				{
-					m_breakPointReached(item, EventArgs.Empty);
-				}
 				if (PauseService != null)
 				{
+					// Check if we should break before running this item.
+					PauseService.BreakCheck(this, item.Breakpoint);
 					PauseService.Check(this);
 				}
 				if (NotifyItemRunStart != null)
@@ -240,6 +238,18 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 			if (outcome != null)
 			{
 				SetOutcome(outcome);
+			}
+		}
+
+		/// <summary>
+		/// Called when a breakpoint has been reached; raises <see cref="ISequenceRuntime.BreakPointReached"/>.
+		/// </summary>
+		protected override void m_pauseProvider_BreakPointReached(object sender, EventArgs e)
+		{
+			base.m_pauseProvider_BreakPointReached(sender, e);
+			if (m_breakPointReached != null)
+			{
+				m_breakPointReached(sender, e);
 			}
 		}
 
