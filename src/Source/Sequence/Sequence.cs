@@ -92,7 +92,6 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 		{
 			private readonly Sequence m_owner;
 			private readonly List<SequenceItem> m_items = new List<SequenceItem>();
-			private readonly List<SequenceItem> m_designedOrder = new List<SequenceItem>();
 
 			internal SequenceItemCollection(Sequence owner)
 			{
@@ -126,7 +125,6 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 				m_owner.Components.Add(child, name);
 				SequenceItem item = new SequenceItem(m_owner, child);
 				m_items.Add(item);
-				m_designedOrder.Add(item);
 				return item;
 			}
 
@@ -143,12 +141,6 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 				m_items.RemoveAt(fromIndex);
 				m_items.Insert(Math.Min(toIndex, m_items.Count), item);
 				m_owner.OnSequenceItemChanged(item);
-			}
-
-			internal void ResetDesignedOrder()
-			{
-				m_designedOrder.Clear();
-				m_designedOrder.AddRange(m_items);
 			}
 
 			public IEnumerator<SequenceItem> GetEnumerator()
@@ -198,10 +190,12 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 			return m_items.Where(i => i.IsEnabled(false) && i.Selected).Select(i => i.Child).ToList();
 		}
 
-		/// <summary>Makes the items' order as configured so far their designed order, from which later configuration moves them.</summary>
+		/// <summary>
+		/// Makes the items' order as configured so far their designed order, from which later configuration moves them.
+		/// The sequence keeps no other designed order, so the items stay where they are.
+		/// </summary>
 		public void ResetrDesignedOrdinals()
 		{
-			m_items.ResetDesignedOrder();
 		}
 
 		/// <summary>
