@@ -191,7 +191,8 @@ namespace Agilent.TMDeveloper.Host
                 }
                 while (Accept(","));
                 Next(")");
-                Func<AssetDescriptor, bool> holds = asset => method == "IsModel" ? asset.IsModel(arguments.ToArray()) : asset.HasOptions(arguments.ToArray());
+                string[] values = arguments.ToArray();
+                Func<AssetDescriptor, bool> holds = asset => method == "IsModel" ? asset.IsModel(values) : asset.HasOptions(values);
                 return () => (name == null ? m_assets.Assets : new[] { m_assets.GetAssetDescriptor(null, name, typeof(AssetDescriptor), false) as AssetDescriptor })
                     .Any(asset => asset != null && holds(asset));
             }

@@ -50,7 +50,7 @@ namespace Agilent.TMDeveloper.ComponentModel
             try
             {
                 m_IO.Timeout = timeout;
-                var strArgs = Array.ConvertAll(args, arg => (arg is bool ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(arg)).ConvertToInvariantString(arg));
+                var strArgs = Array.ConvertAll(args, ToInvariantString);
                 var message = string.Format(CultureInfo.InvariantCulture, cmd, strArgs);
                 TracedWrite(message);
                 var strResult = TracedRead();
@@ -85,7 +85,7 @@ namespace Agilent.TMDeveloper.ComponentModel
             try
             {
                 m_IO.Timeout = timeout;
-                var strArgs = Array.ConvertAll(args, arg => (arg is bool ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(arg)).ConvertToInvariantString(arg));
+                var strArgs = Array.ConvertAll(args, ToInvariantString);
                 var message = string.Format(CultureInfo.InvariantCulture, cmd, strArgs);
                 TracedWrite(message);
                 if (m_recorder != null)
@@ -117,6 +117,14 @@ namespace Agilent.TMDeveloper.ComponentModel
                 m_recorder.RecordRead(m_acquisitionName, value);
             }
             return ConvertFromInvariantString<T>(value);
+        }
+
+        /// <summary>
+        /// Converts a format argument to its invariant string; a bool goes out as SCPI's ON or OFF.
+        /// </summary>
+        private static string ToInvariantString(object arg)
+        {
+            return (arg is bool ? new Utility.OnOffConverter() : TypeDescriptor.GetConverter(arg)).ConvertToInvariantString(arg);
         }
 
         private string TracedRead()
