@@ -217,21 +217,29 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.Equal(items, DataContractSerializationHelper.Deserialize<ReadOnlyCollection<string>>(DataContractSerializationHelper.SerializeXml(items)));
             using (new StandInHost())
             {
-                CalibrationData data = new CalibrationData();
+                CalibrationData data = new PathLossData();
                 data.Columns.Add("Freq", typeof(double));
-                data.Columns.Add("Loss", typeof(double), new Attribute[] { ParametricAttribute.Dependent });
+                data.Columns.Add("Loss", typeof(double), new Attribute[] { ParametricAttribute.Dependent, new System.ComponentModel.DescriptionAttribute("Path loss") });
                 data.AddRow(new object[] { 1e9, 0.5 });
                 data.AddRow(new object[] { 2e9, 0.75 });
                 data.Agency = "Cal lab";
+                data.ProcedureName = "   ";
                 data.Expiration = new DateTime(2030, 1, 2);
-                foreach (CalibrationData copy in new[] {
+                CalibrationData coerced = (CalibrationData)DataContractSerializationHelper.Deserialize(typeof(CalibrationData),
+                    DataContractSerializationHelper.CoerceCalibrationDataToBaseType(DataContractSerializationHelper.SerializeXml(data)));
+                Assert.Equal(typeof(CalibrationData), coerced.GetType());
+                CalibrationData[] copies = { coerced,
                     (CalibrationData)DataContractSerializationHelper.CoerceCalibrationData(data),
                     DataContractSerializationHelper.Deserialize<CalibrationData>(DataContractSerializationHelper.Serialize(data)),
-                    DataContractSerializationHelper.Deserialize<CalibrationData>(DataContractSerializationHelper.SerializeXml(data)) })
+                    DataContractSerializationHelper.Deserialize<CalibrationData>(DataContractSerializationHelper.SerializeXml(data)) };
+                // A value of spaces only reads back as itself (the coercions parse their text without it).
+                Assert.Equal(new[] { "   ", "   " }, copies.Skip(2).Select(c => c.ProcedureName));
+                foreach (CalibrationData copy in copies)
                 {
                     Assert.Equal(new object[] { 1e9, 0.5, 2e9, 0.75 }, new[] { copy[0]["Freq"], copy[0]["Loss"], copy[1]["Freq"], copy[1]["Loss"] });
                     Assert.Equal(new object[] { "Cal lab", new DateTime(2030, 1, 2) }, new object[] { copy.Agency, copy.Expiration });
                     Assert.Contains(ParametricAttribute.Dependent, copy.Columns["Loss"].Attributes.Cast<Attribute>());
+                    Assert.Contains(new System.ComponentModel.DescriptionAttribute("Path loss"), copy.Columns["Loss"].Attributes.Cast<Attribute>());
                 }
                 DrivingData points = DataContractSerializationHelper.Deserialize<DrivingData>(DataContractSerializationHelper.Serialize(Points()));
                 Assert.Equal(new object[] { 1e9, 2e9 }, points.AllRows.Cast<DrivingData.Row>().Select(r => r["Freq"]));
@@ -243,6 +251,14 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
 }
 namespace Agilent.TMDeveloper.ComponentModel.Tests
 {
+    [Serializable]
+    public class PathLossData : CalibrationData
+    {
+        public PathLossData() { }
+
+        protected PathLossData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+    }
+
     public class StoredPointsTest : Test
     {
         [Resource(ResourceKind.DrivingData, "Points")]

@@ -231,7 +231,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             }
             else
             {
-                using (XmlDictionaryReader dictReader = XmlDictionaryReader.CreateDictionaryReader(AddClrTypes(XDocument.Parse(data, LoadOptions.PreserveWhitespace)).CreateReader()))
+                using (TextReader textReader = new StringReader(AddClrTypes(XDocument.Parse(data, LoadOptions.PreserveWhitespace)).ToString(SaveOptions.DisableFormatting)))
+                using (XmlReader xmlReader = XmlReader.Create(textReader))
+                using (XmlDictionaryReader dictReader = XmlDictionaryReader.CreateDictionaryReader(xmlReader))
                 {
                     var serializer = new NetDataContractSerializer()
                     {
