@@ -79,7 +79,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             // it may cause unexpected behavior when loading the value for AssetResource of particular type.
             if (value == null && defaultValue != null ||
                 (originalDescriptor.PropertyType.Equals(typeof(VisaAddress)) &&
-                ((value as VisaAddress).ResourceName == string.Empty)) ||
+                (value == null || (value as VisaAddress).ResourceName == string.Empty)) ||
                 originalDescriptor.PropertyType.Equals(typeof(string)) && string.IsNullOrEmpty(value as string))
             {
                 Value = defaultValue;
@@ -213,7 +213,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
         /// <returns>true if resetting the component changes its value</returns>
         public override bool CanResetValue(object component)
         {
-            return DefaultValue.Equals(GetValue(component)) && !IsReadOnly;
+            return DefaultValue != null && !DefaultValue.Equals(GetValue(component)) && !IsReadOnly;
         }
 
         /// <summary>
