@@ -144,7 +144,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
         public static bool TryParse(string compatibleEquipment, out CompatibleEquipment compatibleEquipmentObject)
         {
-            Regex parser = new Regex(@"^(\s*(?<mfr>.*?)\s*,)?\s*(?<mdl>.*?)\s*(with\s+(?<options>.*)\s*)?$");
+            Regex parser = new Regex(@"^(\s*(?<mfr>(?:(?!\bwith\s).)*?)\s*,)?\s*(?<mdl>.*?)\s*(with\s+(?<options>.*)\s*)?$");
             
             Match result = parser.Match(compatibleEquipment);
             if (result.Success)
@@ -162,7 +162,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
         public static CompatibleEquipment Parse(string compatibleEquipment)
         {
-            Regex parser = new Regex(@"^(\s*(?<mfr>.*?)\s*,)?\s*(?<mdl>.*?)\s*(with\s+(?<options>.*)\s*)?$");
+            Regex parser = new Regex(@"^(\s*(?<mfr>(?:(?!\bwith\s).)*?)\s*,)?\s*(?<mdl>.*?)\s*(with\s+(?<options>.*)\s*)?$");
             
             Match result = parser.Match(compatibleEquipment);
             if (result.Success)
