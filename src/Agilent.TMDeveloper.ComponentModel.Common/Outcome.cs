@@ -168,6 +168,7 @@ namespace Agilent.TMFramework.ComponentModel
             if (supplementalOutcomes != null && supplementalOutcomes.Count() > 0)
             {
                 SupplementalOutcomes = new SupplementalOutcomes(supplementalOutcomes);
+                SetOrdinal(PrimaryOutcome, SecondaryOutcome);
             }
             else
             {
@@ -186,6 +187,7 @@ namespace Agilent.TMFramework.ComponentModel
             if (supplementalOutcomes != null && supplementalOutcomes.Count() > 0)
             {
                 SupplementalOutcomes = new SupplementalOutcomes(supplementalOutcomes);
+                SetOrdinal(PrimaryOutcome, SecondaryOutcome);
             }
             else
             {
@@ -201,6 +203,7 @@ namespace Agilent.TMFramework.ComponentModel
         {
             if (allOutcomes.Count == 0)
             {
+                SupplementalOutcomes = new SupplementalOutcomes();
                 return;
             }
 
