@@ -73,7 +73,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 		public override void SetStatus(object caller, string testStatusKey, Outcome status)
 		{
 			string actualKey = ResolveKey(caller, testStatusKey);
-			Outcome adjustedStatus = m_host.OnTestOutcomeSet(caller, actualKey, status);
+			Outcome adjustedStatus = m_host != null ? m_host.OnTestOutcomeSet(caller, actualKey, status) : status;
 			base.SetStatus(caller, actualKey, adjustedStatus);
 		}
 	}
