@@ -214,9 +214,9 @@ namespace Agilent.TMDeveloper.ComponentModel
         /// <param name="resourceName">resource name</param>
         public VisaAddress(string resourceName)
         {
+            m_resourceName = resourceName;
             if (resourceName != string.Empty)
             {
-                m_resourceName = resourceName;
                 VisaResourceNameParser parser = new VisaResourceNameParser(this, resourceName);
                 if (!parser.Parse())
                 {
@@ -454,8 +454,11 @@ namespace Agilent.TMDeveloper.ComponentModel
             VisaAddress addr = new VisaAddress()
             {
                 InterfaceNumber = interfaceNumber,
-                InterfaceNumberPresent = true
+                InterfaceNumberPresent = true,
+                ResourceType = VisaResourceType.Instr,
+                InterfaceType = VisaAddressType.Asrl,
             };
+            addr.m_resourceName = addr.GenerateResourceName();
 
             return addr;
         }
@@ -481,6 +484,10 @@ namespace Agilent.TMDeveloper.ComponentModel
                 addr.VxiLogicalAddress = logicalAddress.Value;
                 addr.VxiLogicalAddressPresent = true;
             }
+
+            addr.ResourceType = VisaResourceType.Instr;
+            addr.InterfaceType = VisaAddressType.Vxi;
+            addr.m_resourceName = addr.GenerateResourceName();
 
             return addr;
         }
@@ -723,7 +730,10 @@ namespace Agilent.TMDeveloper.ComponentModel
         /// <returns>Hashcode.</returns>
         public override int GetHashCode()
         {
-            return m_resourceName.GetHashCode();
+            unchecked
+            {
+                return (ResourceType.GetHashCode() * 31 + InterfaceType.GetHashCode()) * 31 + InterfaceNumber;
+            }
         }
 
         /// <summary>
@@ -847,6 +857,31 @@ namespace Agilent.TMDeveloper.ComponentModel
                     {
                         sb.Append("::");
                         sb.Append(UsbInterfaceNumber);
+                    }
+                    sb.Append("::");
+                    sb.Append(ResourceType.ToString().ToUpper());
+                    break;
+
+                case VisaAddressType.Vxi:
+                    sb.Append("VXI");
+                    if (InterfaceNumberPresent)
+                    {
+                        sb.Append(InterfaceNumber);
+                    }
+                    if (VxiLogicalAddressPresent)
+                    {
+                        sb.Append("::");
+                        sb.Append(VxiLogicalAddress);
+                    }
+                    sb.Append("::");
+                    sb.Append(ResourceType.ToString().ToUpper());
+                    break;
+
+                case VisaAddressType.Asrl:
+                    sb.Append("ASRL");
+                    if (InterfaceNumberPresent)
+                    {
+                        sb.Append(InterfaceNumber);
                     }
                     sb.Append("::");
                     sb.Append(ResourceType.ToString().ToUpper());
