@@ -172,7 +172,7 @@ namespace Agilent.TMDeveloper.ComponentModel
     /// <returns></returns>
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (Label == null ? 0 : Label.GetHashCode()) ^ TimeStamp.GetHashCode() ^ Duration.GetHashCode() ^ (Type == null ? 0 : Type.GetHashCode());
     }
 
     /// <summary>
