@@ -732,7 +732,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                     PathElement element = GetPathElement(end1.AssetName, ref index);
                     if (element != null)
                         element.GetEndPort(end1).SetPreviousPathEnd(null);
-                    GetPathElementConnectedTo(end1).GetPortConnectedTo(end1).SetPreviousPathEnd(null);
+                    PathElement connectedElement = GetPathElementConnectedTo(end1);
+                    if (connectedElement != null)
+                        connectedElement.GetPortConnectedTo(end1).SetPreviousPathEnd(null);
                 }
                 else
                 {
@@ -1539,6 +1541,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                                 PathElement.LinkedPort current = element.GetLinkedPort(0);
                                 PathElement.LinkedPort prev = previousElement.LinkedPorts[port];
                                 this.internalConnect(element, current, prev);
+                                firstTime = true;
                             }
                             else
                             {
