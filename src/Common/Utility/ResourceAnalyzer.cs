@@ -410,7 +410,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 				object comp = cmpService.GetComponent(component, type, container.ResourceAnalysisContainer(), GetName(resource, type), false);
                 AssetDescriptor asset = comp as AssetDescriptor;
 
-                return asset.RequiresCalibration == false || asset.CalibrationStatus.Expiration >= DateTime.Now;
+                return asset.RequiresCalibration == false || asset.CalibrationStatus == null || asset.CalibrationStatus.Expiration >= DateTime.Now;
             }
             
             return true;
@@ -842,6 +842,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 						if (excludeComponents == null || !excludeComponents.Contains(childComp))
 						{
 							ResourceDescriptorCollection rdCol = GetResources(childComp);
+							alterativeSolutions = null;
 
 
 							//alternative solution setup
