@@ -206,9 +206,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
             AnalysisOnlyLoad = descriptor1.AnalysisOnlyLoad | descriptor2.AnalysisOnlyLoad;
 
-            if (descriptor1.Type.IsAssignableFrom(descriptor2.Type))
+            if (descriptor1.Type == null || (descriptor2.Type != null && descriptor1.Type.IsAssignableFrom(descriptor2.Type)))
                 Type = descriptor2.Type;
-            else if (descriptor2.Type.IsAssignableFrom(descriptor1.Type))
+            else if (descriptor2.Type == null || descriptor2.Type.IsAssignableFrom(descriptor1.Type))
                 Type = descriptor1.Type;
             else
                 Type = descriptor1.Type;
@@ -250,10 +250,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
             Expression = MergeResourceExpressions(descriptor1.Expression, descriptor2.Expression);
 
-            this.ComponentUnique = descriptor1.ComponentUnique;
+            this.ComponentUnique = new List<string>(descriptor1.ComponentUnique);
             this.ComponentUnique.AddRange(descriptor2.ComponentUnique);
 
-            this.AlternativeGroup = descriptor1.AlternativeGroup;
+            this.AlternativeGroup = new List<AlternativeSolution>(descriptor1.AlternativeGroup);
             this.AlternativeGroup.AddRange(descriptor2.AlternativeGroup);
         }
         #endregion
