@@ -265,6 +265,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
                     // Lower
                     JudgmentData.LowerToleranceLimit = LogarithmicLowerLimit == null ? null : ( double? ) TmMath.ConvertDbmToWatts( LogarithmicLowerLimit.Value );
                     break;
+                case ResultConversionMethod.None:
+                    JudgmentData.UpperToleranceLimit = LogarithmicUpperLimit;
+                    JudgmentData.LowerToleranceLimit = LogarithmicLowerLimit;
+                    break;
             }
 
             PerformTwoSidedJudgmentAndSetOutcome();
@@ -282,7 +286,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
             theResultsService.AddValue( this, "UpperToleranceLimit", LogarithmicUpperLimit, Decorations.Units, Decorations.Format );
 
             // Fix-up result based on conversion...
-            double convertedResult = double.NaN;
+            double convertedResult = LinearResult;
             switch ( ResultConversionMethod )
             {
                 case ResultConversionMethod.VoltsToDbm:
@@ -351,7 +355,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
                 if ( result.LowerAcceptanceLimit != null )
                 {
                     // Fix-up lowerAcceptanceLimit
-                    double convertedLimit = double.NaN;
+                    double convertedLimit = result.LowerAcceptanceLimit.Value;
                     switch ( ResultConversionMethod )
                     {
                         case ResultConversionMethod.VoltsToDbm:
@@ -372,7 +376,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
                 if ( result.UpperAcceptanceLimit != null )
                 {
                     // Fix-up upperAcceptanceLimit
-                    double convertedLimit = double.NaN;
+                    double convertedLimit = result.UpperAcceptanceLimit.Value;
                     switch ( ResultConversionMethod )
                     {
                         case ResultConversionMethod.VoltsToDbm:

@@ -174,6 +174,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
                 case ResultConversionMethod.WattsToDbm:
                     JudgmentData.LowerToleranceLimit = (LogarithmicLowerLimit == null) ? null : (double?)TmMath.ConvertDbmToWatts(LogarithmicLowerLimit.Value);
                     break;
+
+                case ResultConversionMethod.None:
+                    JudgmentData.LowerToleranceLimit = LogarithmicLowerLimit;
+                    break;
             }
 
             PerformOneSidedLowerJudgmentAndSetOutcome();
@@ -188,7 +192,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
             resultsService.AddValue(this, "ReportingName", ReportingName);
             resultsService.AddValue(this, "LowerToleranceLimit", LogarithmicLowerLimit, Decorations.Units, Decorations.Format);
 
-            double logResult = double.NaN;
+            double logResult = LinearResult;
             switch (ResultConversionMethod)
             {
                 case ResultConversionMethod.VoltsToDbm:
@@ -248,7 +252,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
 
                 if(outcome.LowerAcceptanceLimit != null)
                 {                    
-                    double value = double.NaN;
+                    double value = (double)outcome.LowerAcceptanceLimit;
                     switch (ResultConversionMethod)
                     {
                         case ResultConversionMethod.VoltsToDbm:
