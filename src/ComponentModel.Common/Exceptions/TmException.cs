@@ -77,7 +77,7 @@ namespace Agilent.TMFramework.ComponentModel
         {
             get
             {
-                string st = base.StackTrace;
+                string st = base.StackTrace ?? string.Empty;
                 foreach (intString iNum in m_stackTrace)
                 {
                     st = st.Insert(iNum.Position < 0 ? st.Length : iNum.Position, iNum.Value);
@@ -156,6 +156,7 @@ namespace Agilent.TMFramework.ComponentModel
         /// <summary>
         /// Internal utility class that stores where to insert additional context into the stack trace
         /// </summary>
+        [Serializable]
         private class intString
         {
             public readonly int Position;
