@@ -557,6 +557,7 @@ namespace Agilent.TMFramework.ComponentModel.Utility
                     m_requestSemaphore = PausePointKind.None;
                 }
                 m_threadsAcknowledged.Clear();
+                m_paused = false;
                 m_continueFromPause.Set();
             }
             else
@@ -588,7 +589,7 @@ namespace Agilent.TMFramework.ComponentModel.Utility
             try
             {
                 Monitor.Enter(syncRoot = m_threadsAcknowledged.SyncRoot, ref paused);
-                m_threadsAcknowledged.Add(Thread.CurrentThread);
+                m_threadsAcknowledged.Add(thread);
                 CheckComplete();
             }
             finally
