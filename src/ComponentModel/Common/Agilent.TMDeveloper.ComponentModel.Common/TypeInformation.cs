@@ -141,7 +141,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
             FullName = t.FullName;                        
             Name = t.Name;
-            Namespace = t.Namespace;
+            Namespace = t.Namespace ?? string.Empty;
             AssemblyName = t.Assembly.GetName().Name;
             AssemblyVersion = t.Assembly.GetName().Version.ToString();
 
