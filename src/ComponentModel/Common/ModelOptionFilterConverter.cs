@@ -35,11 +35,21 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                     Match m = Regex.Match(frontPart, @"^(.*[^ ]) *((?<=(?: |\)))(?:and|or)|,) *$", RegexOptions.IgnoreCase);
                     string op = m.Groups[2].Value.ToLower().Replace(" ", "");
                     if (op.Equals(",") || op.Equals("or"))
-                        return String.Format("{0} || ({1})", MatchEquipment(m.Groups[1].Value, out error, out errorString),
-                            MatchEquipment(backPart, out error, out errorString));
+                    {
+                        string front = MatchEquipment(m.Groups[1].Value, out error, out errorString);
+                        bool backError; string backErrorString;
+                        string back = MatchEquipment(backPart, out backError, out backErrorString);
+                        if (!error) { error = backError; errorString = backErrorString; }
+                        return String.Format("{0} || ({1})", front, back);
+                    }
                     else if (op.Equals("and"))
-                        return String.Format("{0} && ({1})", MatchEquipment(m.Groups[1].Value, out error, out errorString),
-                            MatchEquipment(backPart, out error, out errorString));
+                    {
+                        string front = MatchEquipment(m.Groups[1].Value, out error, out errorString);
+                        bool backError; string backErrorString;
+                        string back = MatchEquipment(backPart, out backError, out backErrorString);
+                        if (!error) { error = backError; errorString = backErrorString; }
+                        return String.Format("{0} && ({1})", front, back);
+                    }
                     else
                     {
                         error = true;
@@ -222,11 +232,21 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                     m = Regex.Match(frontPart, @"^(.*[^ ]) *((?<=(?: |\)))(?:and|or)|,) *$", RegexOptions.IgnoreCase);
                     op = m.Groups[2].Value.ToLower().Replace(" ", "");
                     if (op.Equals(",") || op.Equals("or"))
-                        retVal = String.Format("{0} || ({1})", MatchOptions(name, m.Groups[1].Value, out error, out errorString),
-                            MatchOptions(name, backPart, out error, out errorString));
+                    {
+                        string front = MatchOptions(name, m.Groups[1].Value, out error, out errorString);
+                        bool backError; string backErrorString;
+                        string back = MatchOptions(name, backPart, out backError, out backErrorString);
+                        if (!error) { error = backError; errorString = backErrorString; }
+                        retVal = String.Format("{0} || ({1})", front, back);
+                    }
                     else if (op.Equals("and"))
-                        retVal = String.Format("{0} && ({1})", MatchOptions(name, m.Groups[1].Value, out error, out errorString),
-                            MatchOptions(name, backPart, out error, out errorString));
+                    {
+                        string front = MatchOptions(name, m.Groups[1].Value, out error, out errorString);
+                        bool backError; string backErrorString;
+                        string back = MatchOptions(name, backPart, out backError, out backErrorString);
+                        if (!error) { error = backError; errorString = backErrorString; }
+                        retVal = String.Format("{0} && ({1})", front, back);
+                    }
                     else
                     {
                         error = true;
