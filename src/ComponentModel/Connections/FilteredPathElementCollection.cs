@@ -38,6 +38,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
             RemoveAt(itemIndex);
             if (insertAt <= Count) 
                 Insert(insertAt, pathElementCollection);
+            else
+                Add(pathElementCollection);
         }
 
         public void AddRange(ICollection<PathElementCollection> collection)
