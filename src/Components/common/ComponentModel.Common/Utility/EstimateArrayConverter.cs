@@ -144,7 +144,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
                 // separate the list contents
                 valueAsString = valueAsString.Replace("),(", "):(");
-                string[] individualEstimate = valueAsString.Split(':');
+                string[] individualEstimate = valueAsString.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
 
                 EstimateConverter estimateConverter = new EstimateConverter();
                 ArrayList estimateList = new ArrayList();
