@@ -83,7 +83,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
         /// If <paramref name="value"/> is an unsupported type then the next widest type conversion is attempted.
         /// </returns>
         /// <exception cref="ArgumentException">
-        /// The string has more than two parts separated by a '&lt;'.
+        /// The string does not have exactly two parts separated by a '&lt;'.
         /// </exception>
         [SuppressMessage(
             "Microsoft.Globalization",
@@ -114,7 +114,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
                 // the string should have two parts separated by a <
                 string[] deliminatedString = valueAsString.Split('<');
-                if (deliminatedString.Length > 2)
+                if (deliminatedString.Length != 2)
                 {
                     throw new ArgumentException(
                         string.Format("Could not convert type '{0}' to type ComplexEstimate.", value.GetType()),
