@@ -235,15 +235,9 @@ namespace Agilent.TMDeveloper.ComponentModel
     /// <param name="context">ISerializable requires this parameter</param>
     void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
     {
-      // compute the message string here so that when we come back through on the other side we have
+      // the message was formatted at construction, so when we come back through on the other side we have
       // the formatted text in the message, and not the original format string with no arguments provided
       string messageString = m_message;
-
-      // format the string if it exists
-      if (messageString != null && m_args != null)
-      {
-        messageString = String.Format(messageString, args);
-      }
 
       info.AddValue("Caller", m_caller != null ? m_caller.ToString() : null);
       info.AddValue("Message", messageString);
