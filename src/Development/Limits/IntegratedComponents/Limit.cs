@@ -280,6 +280,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
         {
           TypeCode comparesAs = ((int)tca > (int)tcb) ? tca : tcb;
 
+          // An unsigned type cannot hold a negative signed value, so compare as Decimal.
+          if (comparesAs == TypeCode.Byte || comparesAs == TypeCode.UInt16 ||
+              comparesAs == TypeCode.UInt32 || comparesAs == TypeCode.UInt64)
+            comparesAs = TypeCode.Decimal;
+
           object newA = System.Convert.ChangeType(a,
               comparesAs, System.Globalization.CultureInfo.InvariantCulture);
 
