@@ -104,7 +104,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                     try
                     {
                         int enumValue = values.First(enumINT => (String.Compare(newString, Enum.GetName(typeof(T), enumINT), true, CultureInfo.InvariantCulture) == 0));
-                        return enumValue;
+                        return Enum.ToObject(typeof(T), enumValue);
                     }
                     catch
                     {
