@@ -226,6 +226,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
 		{
 			State element = new State(this.RestrictTransition, this.NoPrompt, this.DirectTransition, this.Type);
 			element.AcquisitionName = AcquisitionName;
+			element.GroupFailure = GroupFailure;
 			element.Filter = Filter;
 			foreach (string p in Paths)
 			{
