@@ -161,7 +161,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
             if (m_startTimingList.Contains(timingKind))
             {
-                AccumulateTiming(timingKind, (DateTime.Now - (DateTime)m_startTimingList[timingKind]));
+                TimeSpan span = DateTime.Now - (DateTime)m_startTimingList[timingKind];
+                m_startTimingList.Remove(timingKind);
+                m_accumulatedTimingList[timingKind] = m_accumulatedTimingList.Contains(timingKind)
+                    ? ((TimeSpan)m_accumulatedTimingList[timingKind]) + span
+                    : span;
                 return;
             }
 
