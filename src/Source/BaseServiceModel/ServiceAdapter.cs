@@ -141,11 +141,15 @@ namespace Agilent.TMFramework.ComponentModel.Services.Utility
 			   if (name != null && !name.Equals(oldSite.Name))
 			   {
 					CheckName(name);
+				   sites.Remove(oldSite.Name);
 				   oldSite.Name = name;
+				   sites[name] = oldSite;
 			   }
 			   return;
 		   }
 			
+		   if (!string.IsNullOrEmpty(name))
+			   CheckName(name);
 		   ComponentEventArgs ce = new ComponentEventArgs(component);
 		   AdapterSite newSite = new AdapterSite(this, name);
 		   newSite.SetComponent(component);
@@ -404,7 +408,7 @@ namespace Agilent.TMFramework.ComponentModel.Services.Utility
 
 	   public new T[] GetAdapters(Type adapterType)
 	   {
-		   ServiceAdapter[] adapters = base.GetAdapters(typeof(T));
+		   ServiceAdapter[] adapters = base.GetAdapters(adapterType);
 		   T[] result = new T[adapters.Length];
 		   Array.Copy(adapters, result, adapters.Length);
 		   return result;
