@@ -2271,7 +2271,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Data
                 if (hasInterpolateValue)
                 {
                     // Two or more Results, Interpolate Value
-                    return Interpolate(lookupColumnName, interpolatedColumnName, rows, (double)independentParametricData[interpolatedColumnPos]);
+                    return Interpolate(lookupColumnName, interpolatedColumnName, rows, Convert.ToDouble(independentParametricData[interpolatedColumnPos]));
                 }
                 else
                 {
@@ -2294,19 +2294,19 @@ namespace Agilent.TMDeveloper.ComponentModel.Data
 
             foreach (Row row in rows)
             {
-                double curhdata = (double)row[interpolatedColumnName];
+                double curhdata = Convert.ToDouble(row[interpolatedColumnName]);
                 if (curhdata < independentValue)
                 {
                     if (rowLessB == null)
                     {
                         rowLessB = row;
                     }
-                    else if (curhdata > (double)rowLessB[interpolatedColumnName])
+                    else if (curhdata > Convert.ToDouble(rowLessB[interpolatedColumnName]))
                     {
                         rowLessA = rowLessB;
                         rowLessB = row;
                     }
-                    else if (rowLessA == null || curhdata > (double)rowLessA[interpolatedColumnName])
+                    else if (rowLessA == null || curhdata > Convert.ToDouble(rowLessA[interpolatedColumnName]))
                     {
                         rowLessA = row;
                     }
@@ -2321,12 +2321,12 @@ namespace Agilent.TMDeveloper.ComponentModel.Data
                     {
                         rowGreaterA = row;
                     }
-                    else if (curhdata < (double)rowGreaterA[interpolatedColumnName])
+                    else if (curhdata < Convert.ToDouble(rowGreaterA[interpolatedColumnName]))
                     {
                         rowGreaterB = rowGreaterA;
                         rowGreaterA = row;
                     }
-                    else if (rowGreaterB == null || curhdata < (double)rowGreaterB[interpolatedColumnName])
+                    else if (rowGreaterB == null || curhdata < Convert.ToDouble(rowGreaterB[interpolatedColumnName]))
                     {
                         rowGreaterB = row;
                     }
@@ -2381,8 +2381,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Data
         /// </remarks>
         private double InterpolateLinear2Point(Row rowA, Row rowB, string lookupColumnName, string interpolatedColumnName, double independentValue)
         {
-            double rowX1 = (double)rowA[interpolatedColumnName];
-            double rowX2 = (double)rowB[interpolatedColumnName];
+            double rowX1 = Convert.ToDouble(rowA[interpolatedColumnName]);
+            double rowX2 = Convert.ToDouble(rowB[interpolatedColumnName]);
             double rowY1 = (double)rowA[lookupColumnName];
             double rowY2 = (double)rowB[lookupColumnName];
 
