@@ -123,7 +123,7 @@ namespace Agilent.TMFramework.ComponentModel.Services.Data
             // Find all directories recursively.
             foreach (DirectoryInfo subDirInfo in dirInfo.GetDirectories())
             {
-                if (!ProcessDirectory(subDirInfo, extensions, callback))
+                if (!ProcessDirectory(subDirInfo.FullName, extensions, callback))
                     return false;
             }
 
