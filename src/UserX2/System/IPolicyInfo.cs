@@ -162,6 +162,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 				Name = name;
 				Key = key;
 				Type = type;
+				Attributes = new Attribute[0];
 				DefaultValue = defaultValue;
 			}
 
