@@ -80,6 +80,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                         while(foundIndex != -1)
                         {
                             var foundEnd = typeName.IndexOf(expressionToReplace, foundIndex + oldTag.Length);
+                            if (foundEnd == -1) break;
                             var originalString = typeName.Substring(foundIndex, (foundEnd - foundIndex) + expressionToReplace.Length);
                             typeName = typeName.Replace(originalString, pair.Value);
                             foundIndex = typeName.IndexOf(oldTag, foundEnd);
@@ -155,7 +156,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                 if(string.IsNullOrEmpty(fullTypeName)) return null;
                 var namePieces = fullTypeName.Split(new[]{','},2);
                 if(namePieces.Length < 2) return null;
-                return GetType(namePieces[1], namePieces[0]);
+                return GetType(namePieces[0], namePieces[1]);
             }
 
             /// <summary>
@@ -165,7 +166,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
             /// <param name="assemblyName">Assembly name of the type.</param>
             /// <param name="typeName">Name of the type.</param>
             /// <returns></returns>
-            public Type GetType(string assemblyName, string typeName)
+            public Type GetType(string typeName, string assemblyName)
             {
                 if (string.IsNullOrEmpty(assemblyName) || string.IsNullOrEmpty(typeName)) return null;
                 var boundType = m_Binder.BindToType(assemblyName, typeName);
