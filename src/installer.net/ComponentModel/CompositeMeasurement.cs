@@ -471,7 +471,7 @@ namespace Agilent.TMDeveloper.ComponentModel
 
 			public void AddPassthrough(string requestorResourceName, string mappedResourceName)
 			{
-				m_passthroughs.Add(requestorResourceName, mappedResourceName);
+				m_passthroughs[requestorResourceName] = mappedResourceName;
 			}
 		}
 
@@ -916,6 +916,18 @@ namespace Agilent.TMDeveloper.ComponentModel
 					if (childNode.Attributes["name"].Value == childName)
 					{
 						return childNode;
+					}
+				}
+
+				XmlElement otherNodes = m_document.DocumentElement["Components", c_compositeNamespace];
+				if (otherNodes != null)
+				{
+					foreach (XmlNode otherNode in otherNodes.ChildNodes)
+					{
+						if (otherNode.Attributes["name"].Value == childName)
+						{
+							return otherNode;
+						}
 					}
 				}
 				return null;
