@@ -72,6 +72,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.Equal(new[] { "PathAsset0" }, elements.GetAssets("In", "Out"));
             Assert.Equal(2, path.ConnectionPoints.Count);
             Assert.Empty(elements.CheckForUnConnectedEnds());
+            path.PathElements.Add();
+            path.PathElements.ReArrange(0, 2);
+            Assert.Same(elements, path.PathElements[1]);
 
             BenchPaths paths = new BenchPaths(new Bench());
             paths.Add();
@@ -132,6 +135,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             State state = new State { AcquisitionName = "Connected" };
             state.Paths.Add("Solo");
             Assert.True(state.CheckForFullState("Solo", new string[0]));
+            state.GroupFailure = true;
+            Assert.True(((State)state.Clone()).GroupFailure);
 
             StateTransition fromIdle = state.StateTransitions.Add();
             fromIdle.PreviousState = "Idle";

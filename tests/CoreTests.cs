@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Xml;
 using Agilent.TMDeveloper.ComponentModel;
@@ -156,6 +157,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             }
 
             PauseProvider provider = new PauseProvider();
+            provider.Pause();
+            provider.ThreadAcknowledged(Thread.CurrentThread);
+            Assert.True(provider.IsPaused);
+            provider.Resume();
+            Assert.False(provider.IsPaused);
             provider.Stop();
             Assert.Throws<StoppedException>(() => provider.Check(new object()));
         }
@@ -221,6 +227,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 System.Collections.IDictionary all = ((ConfigurationDataManager)data).ListData(string.Empty, true);
                 Assert.Contains(all.Keys.Cast<object>(), k => k.ToString().Contains("Bench"));
                 Assert.Contains(all.Keys.Cast<object>(), k => k.ToString().Contains("Station"));
+
+                ConfigurationDataManager configuration = (ConfigurationDataManager)data;
+                configuration.Adapters.Add(configuration.Adapters["InMemoryAdapter"], "Memory");
+                Assert.NotNull(configuration.Adapters["Memory"]);
+                Assert.Throws<Exception>(() => configuration.Adapters.Add(new ConfigurationDataAppConfigFileAdapter(), "Memory"));
             }
         }
 
@@ -245,6 +256,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.True(TmTraceSwitch.TestSwitch.TraceInfo);
             Assert.False(TmTraceSwitch.TestSwitch.TraceVerbose);
             Assert.Contains("value 42", new TmTraceEntry(this, TmTraceLevel.Info, "value {0}", 42).Message);
+            Assert.Equal("value {x}", RoundTrip(new TmTraceEntry(this, TmTraceLevel.Info, "value {0}", "{x}")).Message);
         }
 
         [Fact]
@@ -259,6 +271,22 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 e.AddContext("[pre] ", " [post]", "at Step1");
                 Assert.Equal("[pre] boom [post]", e.Message);
                 Assert.Contains("at Step1", e.StackTrace);
+                Assert.Contains("at Step1", RoundTrip(e).StackTrace);
+            }
+
+            TmException unthrown = new TmException("later");
+            unthrown.AddContext("at Step2");
+            Assert.Contains("at Step2", unthrown.StackTrace);
+        }
+
+        private static T RoundTrip<T>(T value)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, value);
+                stream.Position = 0;
+                return (T)formatter.Deserialize(stream);
             }
         }
 

@@ -21,9 +21,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
     [Serializable]
     public class LossTable : TmDataComponent
     {
-        public LossTable()
+        public LossTable() : this(typeof(double)) { }
+
+        public LossTable(Type freqType)
         {
-            Columns.Add("Freq", typeof(double));
+            Columns.Add("Freq", freqType);
             Columns.Add("Loss", typeof(double), new Attribute[] { ParametricAttribute.Dependent });
         }
 
@@ -59,6 +61,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 Assert.Equal(0.5, table.LookupExact("Loss", new object[] { 1e9 }));
                 Assert.Equal(0.6, table.LookupInterpolate("Loss", new object[] { 1.5e9 }, "Freq"), 9);
                 Assert.Throws<ResultNotFoundException>(() => table.LookupExact("Loss", new object[] { 3e9 }));
+
+                LossTable channels = new LossTable(typeof(int));
+                channels.Add(10, 0.5);
+                channels.Add(20, 0.7);
+                Assert.Equal(0.6, channels.LookupInterpolate("Loss", new object[] { 15 }, "Freq"), 9);
             }
         }
 
@@ -207,6 +214,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             string typeName = typeof(CalibrationData).FullName;
             Assert.True(request.IsAMatch("US123;E4440A", "Cal1;Cal2", typeName, DateTime.Now.AddDays(-1), DateTime.Now.AddYears(1)));
             Assert.False(request.IsAMatch("US123;E4440A", "Cal1;Cal2", typeName, DateTime.Now.AddDays(-2), DateTime.Now.AddDays(-1)));
+            Assert.Contains(request.Clone(), new HashSet<CalibrationDataRequest> { request });
         }
 
         [Fact]

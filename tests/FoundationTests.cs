@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Utility;
@@ -21,6 +22,9 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.Equal(PrimaryOutcome.Fail, outcome.PrimaryOutcome);
             Assert.Equal(PrimaryOutcome.Pass, outcome.SupplementalOutcomes["Spec1"].PrimaryOutcome);
             Assert.Equal(outcome, converter.ConvertFromInvariantString(converter.ConvertToInvariantString(outcome)));
+
+            Assert.Equal((int)Outcome.Fail, (int)new Outcome(PrimaryOutcome.Fail, null, new Dictionary<string, Outcome> { { "Spec1", Outcome.Pass } }));
+            Assert.Empty(new Outcome(new Dictionary<string, Outcome>()).SupplementalOutcomes);
         }
 
         [Fact]
@@ -76,6 +80,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.Equal(5025, new VisaAddress("TCPIP0::localhost::5025::SOCKET").Tcpip.Port);
             Assert.Equal(new VisaAddress("GPIB0::22::INSTR"), VisaAddress.CreateGpibAddress(0, 22, null));
             Assert.Throws<VisaResourceNameFormatException>(() => new VisaAddress("GPIB0::40::INSTR"));
+
+            Assert.Contains(new VisaAddress("gpib::22::instr"), new HashSet<VisaAddress> { VisaAddress.CreateGpibAddress(0, 22, null) });
+            Assert.Equal(string.Empty, new VisaAddress(string.Empty).ToString());
+            Assert.Equal("ASRL1::INSTR", VisaAddress.CreateAslrAddress(1).ResourceName);
+            Assert.NotEqual(VisaAddress.CreateVxiAddress(0, 1), VisaAddress.CreateVxiAddress(0, 2));
         }
     }
 }

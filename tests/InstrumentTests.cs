@@ -63,6 +63,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
         {
             return new MemoryStream(Encoding.UTF8.GetBytes(Definition));
         }
+
+        protected override bool EvaluateSelectorExpression(string childName) { return true; }
     }
 
     public class InstrumentTests
@@ -115,6 +117,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 TriggerConverter trigger = new TriggerConverter();
                 Assert.Equal(Trigger.Immediate, trigger.ConvertFromInvariantString("imm"));
                 Assert.Equal("IMMediate", trigger.ConvertToInvariantString(Trigger.Immediate));
+                Assert.Equal(Trigger.Bus, new ScpiEnumerationConverter<Trigger>().ConvertFromInvariantString("bus"));
 
                 host.ServiceManager.RemoveService(typeof(IIOService));
                 DmmDriver unserved = new DmmDriver();
@@ -182,6 +185,12 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 Assert.Equal(100, pair.Second.Range);
                 Assert.Equal(TmComponentState.Assembled, pair.Second.State);
                 Assert.Same(pair.Second, ((ISubmoduleService)((IServiceProvider)pair).GetService(typeof(ISubmoduleService))).GetSubmodule(pair.First, "Sub", typeof(Meter)));
+
+                MeterPair.Definition = MeterPair.Definition.Replace("<cm:ResourceMap>", "<cm:SelectorModules><cm:Selector name='sel'><cm:Children>{m2}</cm:Children></cm:Selector></cm:SelectorModules><cm:ResourceMap>")
+                    .Replace("mappedResource='m2' kind='SubModule'/>", "mappedResource='sel' kind='SubModule'/><cm:Map requestor='m1' resource='Spare' mappedResource='sel' kind='SubModule'/>");
+                pair = new MeterPair();
+                pair.Assemble();
+                Assert.Same(pair.Second, ((ISubmoduleService)((IServiceProvider)pair).GetService(typeof(ISubmoduleService))).GetSubmodule(pair.First, "Spare", typeof(Meter)));
 
                 MeterPair.Definition = "<ChildComponents/";
                 Assert.Throws<CompositeMeasurementException>(() => new MeterPair().Assemble());

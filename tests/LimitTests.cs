@@ -136,6 +136,19 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 lower.Assemble();
                 lower.Check();
                 Assert.Equal(PrimaryOutcome.Pass, lower.Outcome.PrimaryOutcome);
+
+                TwoSidedLogToleranceLimit linear = plan.Add(new TwoSidedLogToleranceLimit { ResultConversionMethod = ResultConversionMethod.None,
+                    LogarithmicUpperLimit = 10, LogarithmicLowerLimit = 0, LinearResult = 12 }, "Linear");
+                linear.Assemble();
+                linear.Check();
+                Assert.Equal(PrimaryOutcome.Fail, linear.Outcome.PrimaryOutcome);
+                Assert.Contains(host.Results.RecordsOf(linear), r => Equals(r["Result"], 12.0));
+
+                OneSidedLowerLogToleranceLimit linearLower = plan.Add(new OneSidedLowerLogToleranceLimit { ResultConversionMethod = ResultConversionMethod.None,
+                    LogarithmicLowerLimit = 0, LinearResult = -1 }, "LinearLower");
+                linearLower.Assemble();
+                linearLower.Check();
+                Assert.Equal(PrimaryOutcome.Fail, linearLower.Outcome.PrimaryOutcome);
             }
         }
 
@@ -146,6 +159,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             {
                 Assert.Equal(Outcome.Pass, RangeLimit.TwoSided(TwoSidedComparisonType.Inclusive, 5, 0, 10));
                 Assert.Equal(Outcome.Fail, RangeLimit.SingleSided(SingleSidedComparisonType.LessThan, 3, 2.5));
+                Assert.Equal(Outcome.Fail, RangeLimit.SingleSided(SingleSidedComparisonType.GreaterThanOrEqual, -1, 0u));
 
                 RangeLimit limit = new RangeLimit { AddToResults = false, Rule = () => RangeLimit.TwoSided(TwoSidedComparisonType.Inclusive, 5, 0, 10) };
                 Assert.Equal(Outcome.Pass, limit.Check());

@@ -168,6 +168,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 string message;
                 ResourceAnalyzer.SetValue(plan, dmm, range, "High");
                 Assert.Equal("High", asset.Range);
+                Assert.True(range.CanResetValue(asset));
                 Assert.True(ResourceAnalyzer.IsValid(plan, dmm, range, out message));
                 ResourceAnalyzer.SetValue(plan, dmm, range, "Medium");
                 Assert.False(ResourceAnalyzer.IsValid(plan, dmm, range, out message));

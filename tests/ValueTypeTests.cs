@@ -63,6 +63,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
 
             Estimate[] list = (Estimate[])new EstimateArrayConverter().ConvertFromInvariantString("{(1,0.1,10),(2,0.2,5)}");
             Assert.Equal(new[] { new Estimate(1, 0.1, 10), new Estimate(2, 0.2, 5) }, list);
+            Assert.Empty((Estimate[])new EstimateArrayConverter().ConvertFromInvariantString(new EstimateArrayConverter().ConvertToInvariantString(new Estimate[0])));
+
+            Assert.Throws<ArgumentException>(() => complex.ConvertFromInvariantString("(1, 0.1, 10)"));
+            Assert.Throws<ArgumentException>(() => polar.ConvertFromInvariantString("(1, 0.1, 10)"));
         }
 
         [Fact]
@@ -98,6 +102,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
                 Assert.Equal(CompatabilityMatch.Complete, set.Evaluate(Asset("34401A", "001", "002")));
                 Assert.Equal(CompatabilityMatch.Model, set.Evaluate(Asset("34401A")));
                 Assert.Equal(CompatabilityMatch.None, set.Evaluate(Asset("34402A", "001")));
+                Assert.Equal("34401A", CompatibleEquipment.Parse("34401A with 001, 002").Model);
             }
         }
 
@@ -156,6 +161,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             string why;
             Assert.Equal("IsModel(\"^e8364b$\") && (HasOptions(\"014\"))", ModelOptionFilterConverter.MatchEquipment("Model = E8364B Option = 014", out failed, out why));
             Assert.False(failed);
+            ModelOptionFilterConverter.MatchEquipment("(Bogus) or (Model = E8364B)", out failed, out why);
+            Assert.True(failed);
         }
 
         private class DropDownService : IWindowsFormsEditorService
