@@ -237,10 +237,8 @@ namespace Agilent.TMDeveloper.ComponentModel
     {
       // the message was formatted at construction, so when we come back through on the other side we have
       // the formatted text in the message, and not the original format string with no arguments provided
-      string messageString = m_message;
-
       info.AddValue("Caller", m_caller != null ? m_caller.ToString() : null);
-      info.AddValue("Message", messageString);
+      info.AddValue("Message", m_message);
       info.AddValue("Category", m_category);
       info.AddValue("Level", m_level);
       info.AddValue("Exception", m_exception);
