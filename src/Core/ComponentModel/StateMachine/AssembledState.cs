@@ -34,7 +34,7 @@ namespace Agilent.TMFramework.ComponentModel.StateMachine
 			AddDirectTransition(SettingupState.Value);
 			AddDirectTransition(ClearingState.Value);
 			AddDirectTransition(DisposingState.Value);
-			TransitionPath path = new TransitionPath(900,new string[] {"Setup"}, typeof(ITmComponent));
+			TransitionPath path = new TransitionPath(RunningState.Value,new string[] {"Setup"}, typeof(ITmComponent));
 			AddTransitionState(path);
 
 			// Default is true

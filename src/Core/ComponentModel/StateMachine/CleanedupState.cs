@@ -37,7 +37,7 @@ namespace Agilent.TMFramework.ComponentModel.StateMachine
 			AddDirectTransition(DisposingState.Value);
 			AddDirectTransition(SettingupState.Value);
 			
-			TransitionPath path = new TransitionPath(900, new string[] { "Setup" }, typeof(ITmComponent));
+			TransitionPath path = new TransitionPath(RunningState.Value, new string[] { "Setup" }, typeof(ITmComponent));
 			AddTransitionState(path);
 
 			// Default

@@ -33,7 +33,7 @@ namespace Agilent.TMFramework.ComponentModel.StateMachine
 			m_name = SetupState.Name;
 
 			AddDirectTransition(RunningState.Value);
-			TransitionPath cleanuppath = new TransitionPath(300, new string[] { "Cleanup" }, typeof(ITmComponent));
+			TransitionPath cleanuppath = new TransitionPath(ClearingState.Value, new string[] { "Cleanup" }, typeof(ITmComponent));
 			AddTransitionState(cleanuppath);
 			// Cleanup followed by a Dispose transition
 			AddCleanupToDisposeTransition();

@@ -38,11 +38,11 @@ namespace Agilent.TMFramework.ComponentModel.StateMachine
 			m_name = StoppedState.Name;
 
 			// Default Transitions
-			AddTransitionState(new TransitionPath(900, new string[]{"ClearOutcome"}, typeof(TmExecutable)));
+			AddTransitionState(new TransitionPath(RunningState.Value, new string[]{"ClearOutcome"}, typeof(TmExecutable)));
 			AddCleanupToDisposeTransition();
-			AddTransitionState(new TransitionPath(300, new string[]{"Cleanup"}, typeof(TmExecutable)));
-			AddTransitionState(new TransitionPath(600, new string[]{"Cleanup","ClearOutcome"}, typeof(TmExecutable)));
-			AddTransitionState(new TransitionPath(1000, new string[]{"Cleanup"}, typeof(TmExecutable)));
+			AddTransitionState(new TransitionPath(ClearingState.Value, new string[]{"Cleanup"}, typeof(TmExecutable)));
+			AddTransitionState(new TransitionPath(SettingupState.Value, new string[]{"Cleanup","ClearOutcome"}, typeof(TmExecutable)));
+			AddTransitionState(new TransitionPath(ErrorState.Value, new string[]{"Cleanup"}, typeof(TmExecutable)));
 			
 			InDefault = true;
 		}

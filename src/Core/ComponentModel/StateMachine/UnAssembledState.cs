@@ -36,7 +36,7 @@ namespace Agilent.TMFramework.ComponentModel.StateMachine
 			TransitionPath path = new TransitionPath(SettingupState.Value, new string[] { "Assemble" }, typeof(ITmComponent));
 			AddTransitionState(path);
 
-			TransitionPath clpath = new TransitionPath(900, new string[] { "Assemble", "Setup" }, typeof(ITmComponent));
+			TransitionPath clpath = new TransitionPath(RunningState.Value, new string[] { "Assemble", "Setup" }, typeof(ITmComponent));
 			AddTransitionState(clpath);
 
 			// Default is true
