@@ -161,11 +161,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
             if (m_startTimingList.Contains(timingKind))
             {
-                TimeSpan span = DateTime.Now - (DateTime)m_startTimingList[timingKind];
+                AddToAccumulatedTiming(timingKind, DateTime.Now - (DateTime)m_startTimingList[timingKind]);
                 m_startTimingList.Remove(timingKind);
-                m_accumulatedTimingList[timingKind] = m_accumulatedTimingList.Contains(timingKind)
-                    ? ((TimeSpan)m_accumulatedTimingList[timingKind]) + span
-                    : span;
                 return;
             }
 
@@ -180,7 +177,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                 m_parent.AccumulateTiming(timingKind, timeSpan);
             }
 
+            AddToAccumulatedTiming(timingKind, timeSpan);
+        }
 
+        private void AddToAccumulatedTiming(string timingKind, TimeSpan timeSpan)
+        {
             if (m_accumulatedTimingList.Contains(timingKind))
             {
                 m_accumulatedTimingList[timingKind] = ((TimeSpan)m_accumulatedTimingList[timingKind]) + timeSpan;
