@@ -162,14 +162,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
 
         public static CompatibleEquipment Parse(string compatibleEquipment)
         {
-            Regex parser = new Regex(@"^(\s*(?<mfr>(?:(?!\bwith\s).)*?)\s*,)?\s*(?<mdl>.*?)\s*(with\s+(?<options>.*)\s*)?$");
-            
-            Match result = parser.Match(compatibleEquipment);
-            if (result.Success)
+            CompatibleEquipment result;
+            if (TryParse(compatibleEquipment, out result))
             {
-               return new CompatibleEquipment( 
-                    result.Groups["mfr"].Value, result.Groups["mdl"].Value,
-                    string.IsNullOrEmpty(result.Groups["options"].Value)? null: new Options(result.Groups["options"].Value.Split(','))); 
+                return result;
             }
 
             throw new ArgumentException();
