@@ -34,21 +34,13 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                     // work those out.
                     Match m = Regex.Match(frontPart, @"^(.*[^ ]) *((?<=(?: |\)))(?:and|or)|,) *$", RegexOptions.IgnoreCase);
                     string op = m.Groups[2].Value.ToLower().Replace(" ", "");
-                    if (op.Equals(",") || op.Equals("or"))
+                    if (op.Equals(",") || op.Equals("or") || op.Equals("and"))
                     {
                         string front = MatchEquipment(m.Groups[1].Value, out error, out errorString);
                         bool backError; string backErrorString;
                         string back = MatchEquipment(backPart, out backError, out backErrorString);
                         if (!error) { error = backError; errorString = backErrorString; }
-                        return String.Format("{0} || ({1})", front, back);
-                    }
-                    else if (op.Equals("and"))
-                    {
-                        string front = MatchEquipment(m.Groups[1].Value, out error, out errorString);
-                        bool backError; string backErrorString;
-                        string back = MatchEquipment(backPart, out backError, out backErrorString);
-                        if (!error) { error = backError; errorString = backErrorString; }
-                        return String.Format("{0} && ({1})", front, back);
+                        return String.Format(op.Equals("and") ? "{0} && ({1})" : "{0} || ({1})", front, back);
                     }
                     else
                     {
@@ -231,21 +223,13 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                     // work those out.
                     m = Regex.Match(frontPart, @"^(.*[^ ]) *((?<=(?: |\)))(?:and|or)|,) *$", RegexOptions.IgnoreCase);
                     op = m.Groups[2].Value.ToLower().Replace(" ", "");
-                    if (op.Equals(",") || op.Equals("or"))
+                    if (op.Equals(",") || op.Equals("or") || op.Equals("and"))
                     {
                         string front = MatchOptions(name, m.Groups[1].Value, out error, out errorString);
                         bool backError; string backErrorString;
                         string back = MatchOptions(name, backPart, out backError, out backErrorString);
                         if (!error) { error = backError; errorString = backErrorString; }
-                        retVal = String.Format("{0} || ({1})", front, back);
-                    }
-                    else if (op.Equals("and"))
-                    {
-                        string front = MatchOptions(name, m.Groups[1].Value, out error, out errorString);
-                        bool backError; string backErrorString;
-                        string back = MatchOptions(name, backPart, out backError, out backErrorString);
-                        if (!error) { error = backError; errorString = backErrorString; }
-                        retVal = String.Format("{0} && ({1})", front, back);
+                        retVal = String.Format(op.Equals("and") ? "{0} && ({1})" : "{0} || ({1})", front, back);
                     }
                     else
                     {
