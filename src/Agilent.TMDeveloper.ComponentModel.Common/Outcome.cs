@@ -168,13 +168,12 @@ namespace Agilent.TMFramework.ComponentModel
             if (supplementalOutcomes != null && supplementalOutcomes.Count() > 0)
             {
                 SupplementalOutcomes = new SupplementalOutcomes(supplementalOutcomes);
-                SetOrdinal(PrimaryOutcome, SecondaryOutcome);
             }
             else
             {
                 SupplementalOutcomes = new SupplementalOutcomes();
-                SetOrdinal(PrimaryOutcome, SecondaryOutcome);
             }
+            SetOrdinal(PrimaryOutcome, SecondaryOutcome);
         }
 
         /// <summary>
@@ -187,13 +186,12 @@ namespace Agilent.TMFramework.ComponentModel
             if (supplementalOutcomes != null && supplementalOutcomes.Count() > 0)
             {
                 SupplementalOutcomes = new SupplementalOutcomes(supplementalOutcomes);
-                SetOrdinal(PrimaryOutcome, SecondaryOutcome);
             }
             else
             {
                 SupplementalOutcomes = new SupplementalOutcomes();
-                SetOrdinal(PrimaryOutcome, SecondaryOutcome);
             }
+            SetOrdinal(PrimaryOutcome, SecondaryOutcome);
         }
 
         /// <summary>
