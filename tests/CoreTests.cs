@@ -279,7 +279,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             Assert.Contains("at Step2", unthrown.StackTrace);
         }
 
-        private static T RoundTrip<T>(T value)
+        internal static T RoundTrip<T>(T value)
         {
             using (MemoryStream stream = new MemoryStream())
             {
