@@ -76,6 +76,15 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             path.PathElements.ReArrange(0, 2);
             Assert.Same(elements, path.PathElements[1]);
 
+            // A branch to a fixture outside the path is a dead end; the search goes back to the switch's other port.
+            PathElementCollection branched = new TwoEndPath().PathElements.Add();
+            branched.Add(new PathElement("Switch", new[] { "0", "1", "2" }, new[] { new PathElement.LinkedPort(new PathEnd("DMM1", "HI")), new PathElement.LinkedPort(new PathEnd("Stub", "0")), new PathElement.LinkedPort(new PathEnd("Cable", "0")) }, false));
+            branched.Add(new PathElement("Stub", new[] { "0", "1" }, new[] { new PathElement.LinkedPort(new PathEnd("Switch", "1")), new PathElement.LinkedPort(new PathEnd("Fixture", "0")) }, false));
+            branched.Add(new PathElement("Cable", new[] { "0", "1" }, new[] { new PathElement.LinkedPort(new PathEnd("Switch", "2")), new PathElement.LinkedPort(new PathEnd("UUT", "J1")) }, false));
+            branched.ConnectPathEnds(new PathEnd("DMM1", "HI"), new PathEnd("Switch", "0"));
+            branched.ConnectPathEnds(new PathEnd("UUT", "J1"), new PathEnd("Cable", "1"));
+            Assert.Equal(new[] { "Switch", "Cable" }, branched.GetAssets("In", "Out"));
+
             BenchPaths paths = new BenchPaths(new Bench());
             paths.Add();
             Assert.Single(paths.Clone().Cast<Path>());

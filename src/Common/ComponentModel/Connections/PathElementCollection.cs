@@ -976,6 +976,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                     {
                         assets = missedEnds[element] as ArrayList;
                         missedEnds.Remove(element);
+                        found = true;
                     }
                 }
                 else
