@@ -161,6 +161,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Tests
             string why;
             Assert.Equal("IsModel(\"^e8364b$\") && (HasOptions(\"014\"))", ModelOptionFilterConverter.MatchEquipment("Model = E8364B Option = 014", out failed, out why));
             Assert.False(failed);
+            Assert.Equal("DMM1.IsModel(\"^3440.a$\")", ModelOptionFilterConverter.MatchEquipment("Name = DMM1 Model = 3440?A", out failed, out why));
             ModelOptionFilterConverter.MatchEquipment("(Bogus) or (Model = E8364B)", out failed, out why);
             Assert.True(failed);
         }

@@ -149,10 +149,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                 m = Regex.Match(modelOptionExprLower, @"^model *= *?(?<model>[a-z0-9\*\?]+)?$", RegexOptions.IgnoreCase);
                 if (m.Success)
                 {
+                    string model = "^" + m.Groups["model"].Value.Replace("*", ".*").Replace("?", ".").Replace("x", ".") + "$";
                     if (String.IsNullOrEmpty(name))
-                        return String.Format("IsModel(\"{0}\")", m.Groups["model"].Value);
+                        return String.Format("IsModel(\"{0}\")", model);
                     else
-                        return String.Format("{0}.IsModel(\"{1}\")", name, m.Groups["model"].Value);
+                        return String.Format("{0}.IsModel(\"{1}\")", name, model);
                 }
                 else // try another pattern
                 {
