@@ -433,10 +433,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Utility
                     IsList = false;
                     // Both requirements must hold: the merged one gives the worse of the two matches, in the order CompatabilityMatch declares them (Complete first, None last).
                     System.Linq.Expressions.ParameterExpression asset = System.Linq.Expressions.Expression.Parameter(requirement1.Expression.Parameters[0].Type, "asset");
-                    System.Linq.Expressions.Expression match1 = System.Linq.Expressions.Expression.Invoke(requirement1.Expression, asset);
-                    System.Linq.Expressions.Expression match2 = System.Linq.Expressions.Expression.Invoke(requirement2.Expression, asset);
-                    return new ResourceExpression(System.Linq.Expressions.Expression.Lambda(System.Linq.Expressions.Expression.Condition(System.Linq.Expressions.Expression.GreaterThan(
-                        System.Linq.Expressions.Expression.Convert(match1, typeof(int)), System.Linq.Expressions.Expression.Convert(match2, typeof(int))), match1, match2), asset), requirement1.AssetDescriptorType);
+                    System.Linq.Expressions.Expression match1 = System.Linq.Expressions.Expression.Convert(System.Linq.Expressions.Expression.Invoke(requirement1.Expression, asset), typeof(int));
+                    System.Linq.Expressions.Expression match2 = System.Linq.Expressions.Expression.Convert(System.Linq.Expressions.Expression.Invoke(requirement2.Expression, asset), typeof(int));
+                    return new ResourceExpression(System.Linq.Expressions.Expression.Lambda(System.Linq.Expressions.Expression.Convert(System.Linq.Expressions.Expression.Call(
+                        typeof(Math).GetMethod("Max", new[] { typeof(int), typeof(int) }), match1, match2), typeof(CompatabilityMatch)), asset), requirement1.AssetDescriptorType);
                 }
                 throw new ArgumentException("The two Resource Requirements should have expression on same type to merge");
             }
